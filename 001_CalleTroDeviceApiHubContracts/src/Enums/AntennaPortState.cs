@@ -1,0 +1,11 @@
+namespace CalleTro.DeviceApiHub.Contracts.Enums;
+
+public enum AntennaPortState
+{
+    None        = 0,
+    Unconnected = 1,
+    Initialized = 2,
+    Connected   = 3,
+    Error       = 4,
+    Updating    = 5,
+}

@@ -1,0 +1,9 @@
+namespace CalleTro.DeviceApiHub.Contracts.Enums;
+
+public enum AudioChannelSource
+{
+    None  = 0,
+    Dante = 1,
+    Madi1 = 2,
+    Madi2 = 3,
+}

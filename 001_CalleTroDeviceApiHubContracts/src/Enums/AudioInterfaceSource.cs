@@ -1,0 +1,12 @@
+namespace CalleTro.DeviceApiHub.Contracts.Enums;
+
+public enum AudioInterfaceSource
+{
+    None          = 0,
+    Internal48kHz = 1,
+    Internal96kHz = 2,
+    WordclockIn   = 3,
+    AudioNetwork  = 4,
+    Madi1In       = 5,
+    Madi2In       = 6,
+}

@@ -1,0 +1,8 @@
+namespace CalleTro.DeviceApiHub.Contracts.Enums;
+
+public enum RfStateOnStartUp
+{
+    RfActive    = 0,
+    RfMuted     = 1,
+    RfLastState = 2,
+}

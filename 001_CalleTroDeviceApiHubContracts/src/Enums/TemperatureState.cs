@@ -1,0 +1,10 @@
+namespace CalleTro.DeviceApiHub.Contracts.Enums;
+
+public enum TemperatureState
+{
+    None     = 0,
+    Normal   = 1,
+    Low      = 2,
+    High     = 3,
+    Critical = 4,
+}

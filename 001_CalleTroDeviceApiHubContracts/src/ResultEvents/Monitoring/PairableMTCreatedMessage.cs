@@ -1,0 +1,9 @@
+namespace CalleTro.DeviceApiHub.Contracts.ResultEvents.Monitoring
+{
+    public class PairableMTCreatedMessage : PairableMTMessage
+    {
+        public PairableMTCreatedMessage()
+        {
+        }
+    }
+}

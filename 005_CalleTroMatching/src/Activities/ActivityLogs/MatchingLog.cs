@@ -1,0 +1,5 @@
+namespace CalleTro.Matching.Activities.ActivityLogs;
+
+public class MatchingLog
+{
+}

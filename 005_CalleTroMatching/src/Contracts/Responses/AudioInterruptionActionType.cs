@@ -1,0 +1,10 @@
+namespace CalleTro.Matching.Contracts.Responses;
+
+public enum AudioInterruptionActionType
+{
+    Add = 0,
+    Remove = 1,
+    Update = 2,
+    Unassign = 3,
+    RfChannelChange = 4,
+}

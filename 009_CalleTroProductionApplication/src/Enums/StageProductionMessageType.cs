@@ -1,0 +1,8 @@
+namespace CalleTro.Production.Application.Enums;
+
+public enum StageProductionMessageType
+{
+    StageProductionListChanged,
+    StageProductionDeleted,
+    DeviceListChanged
+}

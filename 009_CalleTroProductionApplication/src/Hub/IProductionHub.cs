@@ -1,0 +1,11 @@
+using CalleTro.Production.Application.Dtos;
+
+namespace CalleTro.Production.Application.Hub
+{
+    public interface IProductionHub
+    {
+        Task ProductionStateChanged(StageProductionDto production);
+        Task ProductionDeleted(ProductionDeletedMessage message);
+        Task ProductionCreated(StageProductionDto production);
+    }
+}

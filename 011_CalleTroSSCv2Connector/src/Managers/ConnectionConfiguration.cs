@@ -1,0 +1,17 @@
+namespace CalleTro.SSCv2Connector.Managers;
+
+public class ConnectionConfiguration(
+    string ip,
+    int baseStationId,
+    string connectionName,
+    IEnumerable<string> subscriptions,
+    bool notifyConnectionChanged = false,
+    bool automaticReconnect = false)
+{
+    public string Ip { get; } = ip;
+    public int BaseStationId { get; } = baseStationId;
+    public string ConnectionName { get; } = connectionName;
+    public IEnumerable<string> Subscriptions { get; } = subscriptions;
+    public bool NotifyConnectionChanged { get; } = notifyConnectionChanged;
+    public bool AutomaticReconnect { get; } = automaticReconnect;
+}

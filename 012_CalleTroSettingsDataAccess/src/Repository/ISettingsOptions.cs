@@ -1,0 +1,6 @@
+namespace CalleTro.Settings.DataAccess.Repository;
+
+public interface ISettingsOptions
+{
+    string GetConnectionString();
+}

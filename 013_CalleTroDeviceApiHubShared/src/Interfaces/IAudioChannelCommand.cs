@@ -1,0 +1,6 @@
+namespace CalleTro.DeviceApiHub.Shared.Interfaces;
+
+public interface IAudioChannelCommand
+{
+    int Index { get; }
+}

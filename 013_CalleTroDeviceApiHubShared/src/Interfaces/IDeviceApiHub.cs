@@ -1,0 +1,7 @@
+namespace CalleTro.DeviceApiHub.Shared.Interfaces;
+
+public interface IDeviceApiHub
+{
+    Task OpenConnections(int productionId);
+    Task CloseConnections(int productionId);
+}

@@ -1,0 +1,6 @@
+namespace CalleTro.Auth.Service;
+
+public interface IAuthService
+{
+    Task<HttpResponseMessage> ValidateToken(string token);
+}

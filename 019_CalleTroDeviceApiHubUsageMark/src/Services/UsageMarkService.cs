@@ -1,0 +1,72 @@
+using CalleTro.DeviceApiHub.Contracts.Dtos;
+using CalleTro.DeviceApiHub.Shared.Interfaces;
+using CalleTro.DeviceApiHub.Shared.Interfaces.UsageMark;
+using CalleTro.DeviceApiHub.UsageMark.Settings;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace CalleTro.DeviceApiHub.UsageMark.Services;
+
+public class UsageMarkService(
+    IOptions<UsageMarkSettings> options,
+    IDeviceCommunicationAdapter deviceCommunicationAdapter,
+    ILogger<UsageMarkService> logger)
+    : IUsageMarkService
+{
+    private readonly Dictionary<string, Timer> _recurenceTasks = new ();
+    private readonly int _resetIntervalMinValue = 5;
+    private readonly int _resetIntervalMaxValue = 3600;
+
+    private static UsageMarkDto CreateUsageMarkDto(UsageMarkSettings usageMarkSettings, string usedBy)
+    {
+        return new UsageMarkDto
+        {
+            Timer = usageMarkSettings.ResetInterval,
+            UsedBy = usedBy
+        };
+    }
+
+    public void StartSendingInUseMark(string ipAddress)
+    {
+        var usageMarkSettings = GetValidatedSettings();
+        
+        if (usageMarkSettings is null || usageMarkSettings.ResetInterval < _resetIntervalMinValue || usageMarkSettings.ResetInterval > _resetIntervalMaxValue)
+            throw new ArgumentException("UsageMarkSettings are incorrect");
+        
+        if(_recurenceTasks.ContainsKey(ipAddress))
+            return;
+        
+        logger.LogInformation("Starting UsageMark for {IpAddress}", ipAddress);
+        
+        var timer = new Timer(async _ =>
+        {
+            logger.LogInformation("Sending UsageMark to {IpAddress}", ipAddress);
+            await deviceCommunicationAdapter.UpdateUsageMark(ipAddress, CreateUsageMarkDto(usageMarkSettings, UsageMarkIdentifier.UsedBy));
+        }, state: null, 
+            dueTime: TimeSpan.Zero, 
+            period: TimeSpan.FromSeconds(usageMarkSettings.ResetInterval - usageMarkSettings.ResetIntervalJitter));
+
+        _recurenceTasks.Add(ipAddress, timer);
+    }
+
+    public async Task StopSendingInUseMark(string ipAddress)
+    {
+        var usageMarkSettings = GetValidatedSettings();
+        
+        if (!_recurenceTasks.TryGetValue(ipAddress, out var timer)) return;
+        timer.Change(Timeout.Infinite, Timeout.Infinite);
+        await timer.DisposeAsync();
+        _recurenceTasks.Remove(ipAddress);
+        await deviceCommunicationAdapter.UpdateUsageMark(ipAddress, CreateUsageMarkDto(usageMarkSettings, UsageMarkIdentifier.Empty));
+        logger.LogInformation("Stopped UsageMark for {IpAddress}", ipAddress);
+    }
+
+    private UsageMarkSettings GetValidatedSettings()
+    {
+        var settings = options.Value;
+        if (settings is null || settings.ResetInterval < _resetIntervalMinValue || settings.ResetInterval > _resetIntervalMaxValue)
+            throw new ArgumentException("UsageMarkSettings are incorrect");
+        
+        return settings;
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalleTro.DeviceApiHub.AuthAndLicensing.Interfaces;
+
+public interface ICredentialOption
+{
+    string GetConnectionString();
+    string GetLocationDeviceTempData();
+}

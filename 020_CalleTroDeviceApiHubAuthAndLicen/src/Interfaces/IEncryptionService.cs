@@ -1,0 +1,7 @@
+namespace CalleTro.DeviceApiHub.AuthAndLicensing.Interfaces;
+
+internal interface IEncryptionService
+{
+    string EncryptPassword(string password);
+    string DecryptPassword(string hashedPassword);
+}

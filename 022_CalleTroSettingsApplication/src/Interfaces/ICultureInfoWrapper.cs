@@ -1,0 +1,6 @@
+namespace CalleTro.Settings.Application.Interfaces;
+
+public interface ICultureInfoWrapper
+{
+    string UITwoLetterISOLanguageName { get; }
+}

@@ -1,0 +1,6 @@
+namespace CalleTro.Settings.Application.Interfaces;
+
+public interface IDateTimeFormatService
+{
+    IEnumerable<string> GetDateTimeFormats();
+}

@@ -1,0 +1,7 @@
+namespace CalleTro.Settings.Application.Interfaces;
+
+public interface IDateTimeFormats
+{
+    IEnumerable<string> GetPossibleDateFormats();
+    string GetDefaultDateFormat();
+}

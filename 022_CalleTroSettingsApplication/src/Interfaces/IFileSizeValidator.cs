@@ -1,0 +1,6 @@
+namespace CalleTro.Settings.Application.Interfaces;
+
+public interface IFileSizeValidator
+{
+    bool IsValid(long fileSize);
+}

@@ -1,0 +1,6 @@
+namespace CalleTro.Settings.Application.Interfaces;
+
+public interface ISettingsHub
+{
+    Task SettingsChanged(object message);
+}

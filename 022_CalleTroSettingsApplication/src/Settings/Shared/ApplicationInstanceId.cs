@@ -1,0 +1,6 @@
+namespace CalleTro.Settings.Application.Settings.Shared;
+
+public class ApplicationInstanceId
+{
+    public Guid InstanceId { get; } = Guid.NewGuid();
+}

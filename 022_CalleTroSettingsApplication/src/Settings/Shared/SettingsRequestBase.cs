@@ -1,0 +1,8 @@
+using CalleTro.Settings.Domain.Models;
+
+namespace CalleTro.Settings.Application.Settings.Shared;
+
+public class SettingsRequestBase
+{
+    public UserIdentity UserIdentity { get; set; } = new("unknown", false, "none");
+}

@@ -1,0 +1,10 @@
+/*
+ * Sort direction by timestamp: Asc is oldest first, Desc is newest first.
+ */
+namespace CalleTro.NotificationHub.Core.Enums;
+
+public enum NotificationOrder
+{
+    Asc,
+    Desc
+}

@@ -1,0 +1,8 @@
+using CalleTro.DeviceApiHub.Contracts.Dtos;
+
+namespace CalleTro.DeviceApiHub.BaseStation.Application.Interfaces;
+
+public interface IAudioLinkInfoService
+{
+    IEnumerable<AudioLinkInfoDto> GetAudioLinkInfoDtos();
+}

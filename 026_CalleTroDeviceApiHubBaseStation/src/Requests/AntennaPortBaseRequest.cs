@@ -1,0 +1,6 @@
+namespace CalleTro.DeviceApiHub.BaseStation.Requests;
+
+public class AntennaPortBaseRequest
+{
+    public required int AntennaPortId { get; set; }
+}

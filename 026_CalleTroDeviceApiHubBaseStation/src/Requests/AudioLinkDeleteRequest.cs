@@ -1,0 +1,6 @@
+namespace CalleTro.DeviceApiHub.BaseStation.Requests;
+
+public class AudioLinkDeleteRequest
+{
+    public required int AudioLinkId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace CalleTro.DeviceApiHub.BaseStation.Requests;
+
+public class AuthenticationStateRequest
+{
+    public string? IpAddress { get; set; }
+}
