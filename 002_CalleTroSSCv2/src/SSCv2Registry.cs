@@ -54,5 +54,6 @@ public static class SSCv2Registry
 
         services.Configure<WakeUpDetectionSettings>(configuration.GetSection(WakeUpDetectionSettings.SectionName));
         services.Configure<ConnectionResilience>(configuration.GetSection(ConnectionResilience.SectionName));
+        services.Configure<DeviceConnectionSettings>(configuration.GetSection(DeviceConnectionSettings.SectionName));
     }
 }

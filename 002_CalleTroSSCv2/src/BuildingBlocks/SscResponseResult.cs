@@ -92,4 +92,5 @@ public enum SscErrorType
     HttpError,
     Unknown,
     Failed,
+    NoError = None,
 }

@@ -26,6 +26,7 @@ using CalleTro.SSCv2.Settings;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using EventType = CalleTro.SSCv2.ServerSentEvents.Events.EventType;
+using ErrorType = CalleTro.SSCv2.BuildingBlocks.SscErrorType;
 #pragma warning disable CS4014
 
 namespace CalleTro.SSCv2.ServerSentEvents

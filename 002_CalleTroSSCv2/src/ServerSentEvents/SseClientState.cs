@@ -49,6 +49,20 @@ namespace CalleTro.SSCv2.ServerSentEvents
         /// This state has been prepare for future usages, when the connection will be
         /// re-estabilished in a moment.
         /// </summary>
-        Suspended = 7
+        Suspended = 7,
+
+        /// <summary>
+        /// The connection is healthy; like Connected, reaching it restores the retry budgets.
+        /// </summary>
+        Healthy = 8,
+
+        // Other names callers use for the states above.
+        Ready = Connected,
+        ErrorState = Failed,
+        ReconnectionNeeded = FailedWithRetry,
+        Holding = Suspended,
+        PendingStop = Suspended,
+        Stopping = Disconnected,
+        StoppedState = Shutdown
     }
 }

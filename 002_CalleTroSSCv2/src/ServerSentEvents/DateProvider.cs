@@ -1,0 +1,8 @@
+namespace CalleTro.SSCv2.ServerSentEvents;
+
+/// <inheritdoc />
+public class DateProvider : IDateProvider
+{
+    /// <inheritdoc />
+    public DateTimeOffset GetCurrentDate() => DateTimeOffset.UtcNow;
+}
