@@ -14,8 +14,6 @@ using CalleTro.FilesManagement.Interfaces;
 using CalleTro.FilesManagement.Services;
 using CalleTro.SSCv2.Interfaces;
 using CalleTro.SSCv2Connector;
-using CalleTro.SSCv2Connector.Adapters;
-using CalleTro.SSCv2Connector.Validators;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
