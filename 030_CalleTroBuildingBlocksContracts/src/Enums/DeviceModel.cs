@@ -1,0 +1,7 @@
+namespace CalleTro.BuildingBlocks.Contracts.Enums;
+
+public enum DeviceModel
+{
+    BaseStation,
+    MobileSet
+}

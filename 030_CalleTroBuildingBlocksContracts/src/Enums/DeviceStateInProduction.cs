@@ -1,0 +1,20 @@
+namespace CalleTro.BuildingBlocks.Contracts.Enums;
+
+/// <summary>
+/// State of a device within a production. A device that runs in a production is Online (also named
+/// Running by callers).
+/// </summary>
+public enum DeviceStateInProduction
+{
+    Unknown = 0,
+    Offline,
+    Online,
+    Running = Online,
+    BasicConfigured,
+    Syncing,
+    SyncFailed,
+    Error,
+    NotConnected,
+    NotResponding,
+    WrongWorkingPlace
+}
