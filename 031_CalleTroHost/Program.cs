@@ -4,12 +4,12 @@ using CalleTro.BuildingBlocks.Api.ModuleIntegration;
 using CalleTro.BuildingBlocks.Api.Settings;
 using CalleTro.BuildingBlocks.Api.Utils;
 using CalleTro.BuildingBlocks.Application;
+using MassTransit;
 using Microsoft.Extensions.Options;
 using Serilog;
 
-Log.Logger = new LoggerConfiguration().ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile("appsettings.json", true).Build()).CreateLogger();
-
 var builder = WebApplication.CreateBuilder(args);
+Log.Logger = new LoggerConfiguration().ReadFrom.Configuration(builder.Configuration).CreateLogger();
 builder.Services.AddSerilog();
 builder.Services.AddSingleton(Log.Logger);
 builder.Services.Configure<LoggerCustomSettings>(builder.Configuration);
@@ -19,6 +19,11 @@ builder.Services.RegisterTokenAccess();
 builder.Services.AddSingleton<IPostConfigureOptions<Microsoft.AspNetCore.Mvc.MvcOptions>, ModuleRoutingMvcOptionsPostConfigure>();
 builder.Services.AddControllers();
 builder.Services.AddSignalR();
+
+builder.Services.AddMassTransit(bus =>
+{
+    bus.UsingInMemory((context, cfg) => cfg.ConfigureEndpoints(context));
+});
 
 var app = builder.Build();
 
