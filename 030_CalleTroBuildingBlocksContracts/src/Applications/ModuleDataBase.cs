@@ -7,4 +7,5 @@ public static class ModuleDataBase
 {
     public const string DeviceApiHub = nameof(DeviceApiHub);
     public const string DataAccess = nameof(DataAccess);
+    public const string Production = nameof(Production);
 }
