@@ -1,5 +1,6 @@
 using System.Security.Cryptography.X509Certificates;
 using CalleTro.BuildingBlocks.Application.Interfaces;
+using CalleTro.BuildingBlocks.Contracts.Applications;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.DeviceApiHub.Application.Interfaces;
 using CalleTro.DeviceApiHub.Contracts.Dtos;

@@ -9,7 +9,7 @@ using CalleTro.DeviceApiHub.Contracts.Dpc;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Enums;
 using CalleTro.DeviceApiHub.Contracts.Models;
-using CalleTro.DeviceApiHub.Contracts.Models.Interference;
+using static CalleTro.DeviceApiHub.Contracts.Models.Interference;
 using CalleTro.DeviceApiHub.Contracts.ResultEvents;
 using CalleTro.DeviceApiHub.Contracts.ResultEvents.Monitoring;
 using CalleTro.DeviceApiHub.Shared.Interfaces;

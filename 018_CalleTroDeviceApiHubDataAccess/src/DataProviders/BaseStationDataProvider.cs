@@ -1,6 +1,7 @@
 using CalleTro.BuildingBlocks.Application.Factories;
 using CalleTro.BuildingBlocks.Application.Interfaces;
 using CalleTro.BuildingBlocks.Application.Wrappers;
+using CalleTro.BuildingBlocks.Contracts.Applications;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using Microsoft.Extensions.DependencyInjection;

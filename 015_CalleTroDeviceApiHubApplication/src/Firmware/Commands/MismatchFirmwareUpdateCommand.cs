@@ -43,7 +43,7 @@ public class MismatchFirmwareUpdateCommandHandler : IHandlerWrapper<MismatchFirm
             return ResponseResult.MapResponse(fileBytes.ErrorType, fileBytes.Message, fileBytes.HttpError, false);
         }   
         
-        await _mismatchFirmwareUpdateConnectionService.EstablishConnectionForUpdate(request.IpAddress);
+        await _mismatchFirmwareUpdateConnectionService.EstablishConnectionForUpdate(request.IpAddress, cancellationToken);
 
         var result = await _deviceCommunicationAdapter.FirmwareUpdate(request.IpAddress, fileBytes.Data);
         if (result.ErrorType != ErrorType.None)

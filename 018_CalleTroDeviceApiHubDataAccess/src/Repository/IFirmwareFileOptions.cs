@@ -1,0 +1,6 @@
+namespace CalleTro.DeviceApiHub.DataAccess.Repository;
+
+public interface IFirmwareFileOptions
+{
+    string GetConnectionString();
+}
