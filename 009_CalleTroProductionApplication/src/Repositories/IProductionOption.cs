@@ -1,0 +1,7 @@
+using CalleTro.BuildingBlocks.Application.DataProviders;
+
+namespace CalleTro.Production.Application.Repositories;
+
+public interface IProductionOption : IDatabaseOptions
+{
+}
