@@ -1,4 +1,3 @@
-using CalleTro.BuildingBlocks.Activities;
 using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Models;
@@ -77,6 +76,6 @@ public class DetectAudioInterruption(IDeviceCommunicationAdapter deviceCommunica
             context,
             string.Empty,
             context.Arguments.DeviceId,
-            results.Count > 0 ? results : null);
+            results.Count > 0 ? new { Results = results } : null);
     }
 }

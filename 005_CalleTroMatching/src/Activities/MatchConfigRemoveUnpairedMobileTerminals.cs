@@ -114,7 +114,7 @@ public class MatchConfigRemoveUnpairedMobileTerminals : MatchingActivityBase<Mat
 
         foreach (var mtUid in pairedMobileTerminalIds)
         {
-            if (baseStation.RemovePairableMt(mtUid) == BaseStationDto.OperationType.Deleted)
+            if (baseStation.RemovePairableMt(mtUid) == BaseStationDto.OperationType.Delete)
             {
                 await _deviceApiHubRepository.UpdateBaseStation(baseStation);
                 await _deviceEventsNotificationSender.PairableMtRemoved(baseStation, mtUid);
@@ -141,7 +141,7 @@ public class MatchConfigRemoveUnpairedMobileTerminals : MatchingActivityBase<Mat
             }
             
             var (deletedMobileTerminal, operationType) = baseStation.RemoveMobileTerminal(mtUid);
-            if (operationType != BaseStationDto.OperationType.Deleted)
+            if (operationType != BaseStationDto.OperationType.Delete)
             {
                 ThrowError(context, "api_error_matching_cannot_delete_mobile_terminal", baseStation.Id);
             }

@@ -1,6 +1,6 @@
 using System.Text.Json;
-using DeviceApiHub.Shared.Interfaces;
-using DeviceApiHub.Contracts.Dtos;
+using CalleTro.DeviceApiHub.Shared.Interfaces;
+using CalleTro.DeviceApiHub.Contracts.Dtos;
 using MassTransit;
 using Microsoft.Extensions.Logging;
 
@@ -44,6 +44,11 @@ public abstract class MatchingActivityBase<TArguments, TLog>(
         _logger.LogInformation("Completing execution. MessageCode: {MessageCode}, RelatedObjectId: {RelatedObjectId}",
             messageCode, relatedObjectId);
         return variables is not null ? context.CompletedWithVariables(variables) : context.Completed();
+    }
+
+    protected ExecutionResult Completed(ExecuteContext<TArguments> context, int? productionDeviceId)
+    {
+        return Completed(context, string.Empty, productionDeviceId);
     }
 
     protected async Task<BaseStationDto> GetBaseStationFromDatabase(ExecuteContext<TArguments> context, int baseStationId)

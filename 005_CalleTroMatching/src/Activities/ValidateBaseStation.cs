@@ -58,14 +58,14 @@ namespace CalleTro.Matching.Activities
 
                 var stabilizingAttempts = 60;
                 var attempt = 0;
-                while (stateResponse.Data?.State != CalleTro.DeviceApiHub.Contracts.Enums.DeviceState.Buzzer && attempt < stabilizingAttempts)
+                while (stateResponse.Data?.State != CalleTro.DeviceApiHub.Contracts.Enums.DeviceState.Normal && attempt < stabilizingAttempts)
                 {
                     await Task.Delay(1000);
                     stateResponse = await _deviceCommunicationAdapter.GetDeviceState(productionBaseStation.IpAddress);
                     ++attempt;
                 }
 
-                if (stateResponse.Data?.State == CalleTro.DeviceApiHub.Contracts.Enums.DeviceState.Unknown)
+                if (stateResponse.Data?.State == CalleTro.DeviceApiHub.Contracts.Enums.DeviceState.Initializing)
                 {
                     ThrowError(context,
                         Exceptions.ExceptionMessages.ExceptionMessageKeys.Api.ApiErrorMatchingDeviceCommunicationError,

@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CalleTro.BuildingBlocks.Api.Controllers;
-using CalleTro.BuildingBlocks.Contracts.Interfaces;
 using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.Matching.Commands;
 using CalleTro.Matching.Contracts.Requests;

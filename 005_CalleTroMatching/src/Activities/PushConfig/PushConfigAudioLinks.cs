@@ -18,6 +18,12 @@ public class PushConfigAudioLinks : MatchingActivityBase<MatchingArguments, Matc
     private readonly IMatchingResilienceStrategy _matchingResilienceStrategy;
     private readonly ILogger<PushConfigAudioLinks> _logger;
 
+    public PushConfigAudioLinks(IDeviceCommunicationAdapter deviceCommunicationAdapter, IDeviceApiHubRepository deviceApiHubRepository, IMatchingResilienceStrategy matchingResilienceStrategy, ILogger<PushConfigAudioLinks> logger) : base(deviceCommunicationAdapter, deviceApiHubRepository, logger)
+    {
+        this._matchingResilienceStrategy = matchingResilienceStrategy;
+        this._logger = logger;
+    }
+
     protected override async Task<ExecutionResult> ExecuteActivity(ExecuteContext<MatchingArguments> context)
     {
         var detectedInterruptions = context.GetVariable<List<AudioInterruptionResult>>("DetectedAudioInterruptions", null);

@@ -7,4 +7,6 @@ public enum AudioInterruptionActionType
     Update = 2,
     Unassign = 3,
     RfChannelChange = 4,
+    Reconfigure = Update,
+    Reassign = RfChannelChange,
 }

@@ -9,4 +9,8 @@ namespace CalleTro.Matching.Contracts.Responses;
 
 public record AudioInterruptionResult(AudioInterruptionResultType Type, AudioInterruptionActionType Action, int? BaseStationId, int? ObjectId, string ErrorKey)
 {
+    internal AudioInterruptionResult(AudioInterruptionResultType type, AudioInterruptionActionType actionType, int targetBaseStationId, int? targetId, string messageKey)
+        : this(type, actionType, (int?)targetBaseStationId, targetId, messageKey)
+    {
+    }
 }

@@ -1,0 +1,3 @@
+namespace CalleTro.Matching.Core.Events;
+
+public record ProcessPullConfigurationEvent : MatchingDetails;
