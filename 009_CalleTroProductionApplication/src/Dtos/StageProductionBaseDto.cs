@@ -2,6 +2,6 @@ namespace CalleTro.Production.Application.Dtos;
 
 public class StageProductionBaseDto
 {
-    public string Name { get; set; }
-    public string Icon { get; set; }
+    public string? Name { get; set; }
+    public string? Icon { get; set; }
 }
