@@ -38,6 +38,14 @@ public static class ResponseResult
 
     public static ResponseResult<T> MapResponse<T>(ErrorType errorType, string message, int? httpError, T data = default)
         => new(data, message, errorType, httpError);
+
+    /// <summary>
+    /// Maps a result whose error kind is another layer's enum (the device protocol's SscErrorType) by
+    /// member name; a name ErrorType lacks (Failed, Unknown) becomes BusinessError, as Fail gives.
+    /// </summary>
+    public static ResponseResult<T> MapResponse<T>(Enum errorType, string message, int? httpError, T data = default)
+        => MapResponse(Enum.TryParse<ErrorType>(errorType.ToString(), out var mapped) ? mapped : ErrorType.BusinessError,
+            message, httpError, data);
 }
 
 public class ResponseResult<T> : IResponseResult
