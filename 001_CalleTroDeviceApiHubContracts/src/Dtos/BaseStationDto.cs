@@ -662,6 +662,10 @@ public class BaseStationDto
         None = 0,
         Create = 1,
         Update = 2,
-        Delete = 3
+        Delete = 3,
+        // Names the SSE event handlers use for the same operations.
+        Created = Create,
+        Updated = Update,
+        Removed = Delete
     }
 }

@@ -7,7 +7,7 @@
  */
 using CalleTro.DeviceApiHub.Contracts.Dpc;
 using CalleTro.DeviceApiHub.Contracts.Enums;
-using CalleTro.DeviceApiHub.Contracts.Models.Interference;
+using static CalleTro.DeviceApiHub.Contracts.Models.Interference;
 using System;
 
 namespace CalleTro.DeviceApiHub.Contracts.Dtos

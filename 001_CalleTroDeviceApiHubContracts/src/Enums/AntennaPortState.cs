@@ -8,4 +8,9 @@ public enum AntennaPortState
     Connected   = 3,
     Error       = 4,
     Updating    = 5,
+    Warning     = 6,
+    // Names the handlers use for the same states.
+    NotConnected       = Unconnected,
+    Unknown            = None,
+    WaitingForDataSync = Updating,
 }

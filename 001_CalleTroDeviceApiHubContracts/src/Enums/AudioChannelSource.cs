@@ -6,4 +6,6 @@ public enum AudioChannelSource
     Dante = 1,
     Madi1 = 2,
     Madi2 = 3,
+    Mic   = 4,
+    Unknown = None,
 }

@@ -9,4 +9,8 @@ public enum AudioInterfaceSource
     AudioNetwork  = 4,
     Madi1In       = 5,
     Madi2In       = 6,
+    Unavailable   = 7,
+    Internal      = Internal48kHz,
+    Madi1Input    = Madi1In,
+    Madi2Input    = Madi2In,
 }

@@ -8,4 +8,5 @@ public enum AudioInterfaceState
     Unlocked   = 3,
     Locked     = 4,
     LoopThrough= 5,
+    Unavailable= 6,
 }

@@ -6,4 +6,7 @@ public enum CommandMode
     Off  = 1,
     Mute = 2,
     Talk = 3,
+    // Names the base station services use for the same modes.
+    OFF    = Off,
+    Active = On,
 }

@@ -7,4 +7,5 @@ public enum FanState
     Error_1 = 2,
     Error_2 = 3,
     Broken  = 4,
+    Error   = 5,
 }

@@ -6,4 +6,9 @@ public enum PowerSupplyState
     Connected   = 1,
     Unconnected = 2,
     Disconnected= 3,
+    // Names the handlers and the converter use for the same states.
+    Running        = Connected,
+    PsuNotConnected= Unconnected,
+    NoInformation  = None,
+    Off            = None,
 }

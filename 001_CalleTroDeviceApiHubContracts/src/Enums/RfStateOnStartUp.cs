@@ -5,4 +5,6 @@ public enum RfStateOnStartUp
     RfActive    = 0,
     RfMuted     = 1,
     RfLastState = 2,
+    Manual      = 3,
+    TxOff       = RfMuted,
 }

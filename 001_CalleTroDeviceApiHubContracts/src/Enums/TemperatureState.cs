@@ -7,4 +7,8 @@ public enum TemperatureState
     Low      = 2,
     High     = 3,
     Critical = 4,
+    // Names the handlers and the converter use for the same states.
+    TooLow   = Low,
+    warning  = High,
+    error    = Critical,
 }

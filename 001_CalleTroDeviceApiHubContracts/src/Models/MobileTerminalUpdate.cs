@@ -9,7 +9,6 @@ using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using CalleTro.BuildingBlocks.Contracts.Exceptions;
 using CalleTro.DeviceApiHub.Contracts.Enums;
-using CalleTro.DeviceApiHub.Contracts.Exceptions;
 
 namespace CalleTro.DeviceApiHub.Contracts.Models;
 

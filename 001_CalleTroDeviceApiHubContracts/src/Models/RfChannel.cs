@@ -7,7 +7,6 @@
  * and a high range.
  */
 using CalleTro.DeviceApiHub.Contracts.Enums;
-using CalleTro.DeviceApiHub.Contracts.Exceptions;
 
 namespace CalleTro.DeviceApiHub.Contracts.Models;
 

@@ -9,7 +9,6 @@ using System.Text.Json.Serialization;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.BuildingBlocks.Contracts.Exceptions;
 using CalleTro.DeviceApiHub.Contracts.Enums;
-using CalleTro.DeviceApiHub.Contracts.Exceptions;
 
 namespace CalleTro.DeviceApiHub.Contracts.Models;
 

@@ -69,7 +69,21 @@ public record SSCv2AudioLinkMode
         /// through 1000 are therefore undefined and rejected by the int constructor.
         /// </summary>
         EmptyMono = 1001,
-        EmptyStereo = 1002
+        EmptyStereo = 1002,
+        // The names the audio link infos give the same modes.
+        StereoSMuAndLowDelayHBwUhBQuality = MaxRange,
+        StereoNonSMuChurchAndBalancedHigherLatencyBestRfRangeAndPower = MaxLinkDensity,
+        StereoSMuAndMidDelayLBw = LiveLinkDensity,
+        StereoSMuAndMidDelayHBw = Live,
+        MonoSMuAndMidDelayHBw = LiveLowLatency,
+        Stereo = LiveLinkDensityStereo,
+        StereoSMuAndMidDelayHBwThreeD = LiveStereo,
+        StereoSMuAndMidDelayHBwThreeDHeadTracking = LiveLowLatencyStereo,
+        StereoSMuAndMidDelayHBwStereoPcmHw = LiveUltraLowLatencyStereo,
+        MonoSMuAndMidDelayHBwStereoPcmHw = Raw,
+        MonoSMuAndMidDelayHBwStereoPcmHwLo = RawLowLatency,
+        Voice = EmptyMono,
+        VoiceIem = EmptyStereo
     }
 
     /// <summary>

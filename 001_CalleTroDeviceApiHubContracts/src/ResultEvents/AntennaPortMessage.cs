@@ -2,7 +2,7 @@
  * Two messages about a base station's antenna ports: an immutable record that carries a full port
  * DTO, and a mutable class that reports one port's interference severity.
  */
-using CalleTro.DeviceApiHub.Contracts.Models.Interference;
+using static CalleTro.DeviceApiHub.Contracts.Models.Interference;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Models;
 

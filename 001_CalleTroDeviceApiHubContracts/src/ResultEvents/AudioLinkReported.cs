@@ -2,7 +2,7 @@
  * Records for an audio link being created, changed or deleted, each keyed by base station and
  * Index and sharing IAudioLinkMessage.
  */
-using CalleTro.DeviceApiHub.Contracts.Models.SSCv2AudioLinkMode;
+using static CalleTro.DeviceApiHub.Contracts.Models.SSCv2AudioLinkMode;
 
 namespace CalleTro.DeviceApiHub.Contracts.ResultEvents;
 

@@ -1,4 +1,4 @@
-using CalleTro.DeviceApiHub.Contracts.Models.SSCv2AudioLinkMode;
+using static CalleTro.DeviceApiHub.Contracts.Models.SSCv2AudioLinkMode;
 using System.Text.Json.Serialization;
 
 namespace CalleTro.DeviceApiHub.BaseStation.Requests;

@@ -1,0 +1,11 @@
+/*
+ * Common type of the audio link created, changed and deleted messages.
+ */
+namespace CalleTro.DeviceApiHub.Contracts.ResultEvents;
+
+public interface IAudioLinkMessage
+{
+    int BaseStationId { get; }
+
+    int Index { get; }
+}
