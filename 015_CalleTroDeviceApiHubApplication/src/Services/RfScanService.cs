@@ -23,7 +23,7 @@ public class RfScanService : IRfScanService
             StepSizeFrequencyInHz = frequencyScanRawLiveData.StepSizeFrequencyInHz,
             TimestampReceived = DateTime.Now,
             // used default bandwidth for calculation since we don't have any information about bw mode from response
-            Occupancy = _rfScanCalculatorService.CalculateOccupancy(frequencyScanRawLiveData, bandwidth: BandwidthMode.mode2),
+            Occupancy = _rfScanCalculatorService.CalculateOccupancy(frequencyScanRawLiveData, mode: BandwidthMode.mode2),
             ProcessedRfScanData = new List<ProcessedRfScanDataDto>(),
             State = frequencyScanRawLiveData.State
         };

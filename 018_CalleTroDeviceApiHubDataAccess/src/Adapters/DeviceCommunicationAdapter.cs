@@ -6,6 +6,7 @@ using CalleTro.DeviceApiHub.Shared.Interfaces;
 using CalleTro.SSCv2;
 using CalleTro.SSCv2.BuildingBlocks;
 using CalleTro.SSCv2Connector.Connector;
+using IResponseResult = CalleTro.BuildingBlocks.Contracts.Responses.IResponseResult;
 
 namespace CalleTro.DeviceApiHub.DataAccess.Adapters;
 

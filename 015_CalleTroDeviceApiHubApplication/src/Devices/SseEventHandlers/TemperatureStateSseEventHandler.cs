@@ -1,6 +1,4 @@
-using CalleTro.BuildingBlocks.Application.Handlers;
 using CalleTro.DeviceApiHub.Application.Interfaces;
-using CalleTro.DeviceApiHub.BaseStation.Models.Events;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Enums;
 using CalleTro.DeviceApiHub.Contracts.Models;

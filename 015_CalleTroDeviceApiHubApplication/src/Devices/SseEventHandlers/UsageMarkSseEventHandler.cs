@@ -1,4 +1,3 @@
-using CalleTro.BuildingBlocks.Application.Handlers;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.DeviceApiHub.Application.Interfaces;
 using CalleTro.DeviceApiHub.BaseStation.Managers;
