@@ -3,9 +3,4 @@
  */
 namespace CalleTro.DeviceApiHub.Contracts.ResultEvents;
 
-public interface IAudioLinkMessage
-{
-    int BaseStationId { get; }
-
-    int Index { get; }
-}
+public interface IAudioLinkMessage;
