@@ -1,7 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using CalleTro.DeviceApiHub.Contracts.Models;
-using CalleTro.DeviceApiHub.Contracts.Models.Interference;
+using static CalleTro.DeviceApiHub.Contracts.Models.Interference;
 
 namespace CalleTro.SSCv2Connector.Converters;
 

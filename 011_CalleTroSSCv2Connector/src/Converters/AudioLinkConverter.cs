@@ -2,7 +2,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Models;
-using CalleTro.DeviceApiHub.Contracts.Models.SSCv2AudioLinkMode;
+using static CalleTro.DeviceApiHub.Contracts.Models.SSCv2AudioLinkMode;
 
 namespace CalleTro.SSCv2Connector.Converters;
 

@@ -6,12 +6,14 @@ public class ConnectionConfiguration(
     string connectionName,
     IEnumerable<string> subscriptions,
     bool notifyConnectionChanged = false,
-    bool automaticReconnect = false)
+    bool automaticReconnect = false,
+    bool useMarkConnectionTimeout = false)
 {
     public string Ip { get; } = ip;
     public int BaseStationId { get; } = baseStationId;
     public string ConnectionName { get; } = connectionName;
     public IEnumerable<string> Subscriptions { get; } = subscriptions;
-    public bool NotifyConnectionChanged { get; } = notifyConnectionChanged;
-    public bool AutomaticReconnect { get; } = automaticReconnect;
+    // The main connection (useMarkConnectionTimeout) reports its state changes and reconnects by itself.
+    public bool NotifyConnectionChanged { get; } = notifyConnectionChanged || useMarkConnectionTimeout;
+    public bool AutomaticReconnect { get; } = automaticReconnect || useMarkConnectionTimeout;
 }
