@@ -34,9 +34,9 @@ namespace CalleTro.Matching.Activities.PushConfig
                     rfChannelId: rfChannel.Id.RfChannelId,
                     txPower: rfChannel.TxPower?.Value,
                     frequencyInMHz: rfChannel.FrequencyInMHz,
-                    bandwidthModeV2: rfChannel.BandwidthModeV2?.Value.ToString(),
+                    bandwidthMode: rfChannel.BandwidthModeV2?.Value.ToString(),
                     rfMute: rfChannel.RfMute,
-                    rfStateOnStartUp: rfChannel.RfStateOnStartUp?.ToString()
+                    rfStateOnStartup: rfChannel.RfStateOnStartUp?.ToString()
                 );
 
                 var updateResponse = await _matchingResilienceStrategy.PipelineForResponseResult<bool>().ExecuteAsync(async token =>
