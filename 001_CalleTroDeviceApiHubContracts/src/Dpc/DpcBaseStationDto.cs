@@ -1,6 +1,7 @@
 /*
  * Base station as the UI receives it on DevicePropertyChanged and from the base station queries.
  * Every property but the key ones may stay null, so a change message carries only what changed.
+ * A record, so the debug log of a change message (its ToString) lists the values.
  */
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
@@ -9,7 +10,7 @@ using CalleTro.DeviceApiHub.Contracts.Models;
 
 namespace CalleTro.DeviceApiHub.Contracts.Dpc;
 
-public class DpcBaseStationDto
+public record DpcBaseStationDto
 {
     public int Id { get; set; }
     public int ProductionId { get; set; }
