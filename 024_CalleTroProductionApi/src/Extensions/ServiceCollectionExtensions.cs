@@ -42,7 +42,7 @@ public static class ServiceCollectionExtensions
                         Reference = new OpenApiReference
                         {
                             Type = ReferenceType.SecurityScheme,
-                            Id = "Bearer",
+                            Id = "Bearer-production",
                         },
                     },
                     Array.Empty<string>()
