@@ -83,6 +83,7 @@ public static class ApplicationRegistry
         
         services.RegisterBaseStation();
         services.RegisterAuthAndLicensingServices();
+        services.AddPersistency(configuration);
         services.AddScoped<IAuthenticationStateProcessorService, AuthenticationStateProcessorService>();
         services.RegisterUsageMarkServices(configuration);
 

@@ -24,7 +24,7 @@ public static class AuthAndLicensingRegistry
     /// <para>
     /// The encryption service implementation is selected based on the host operating
     /// system: <see cref="DeviceProtectionApiService"/> is registered on Windows and
-    /// <see cref="AesEncryptionService"/> is registered on macOS.
+    /// <see cref="AesEncryptionService"/> is registered on every other system (macOS, Linux).
     /// </para>
     /// <para>
     /// Primary services such as <see cref="IEncryptionService"/> and
@@ -51,7 +51,7 @@ public static class AuthAndLicensingRegistry
         {
             services.AddSingleton<IEncryptionService, DeviceProtectionApiService>();
         }
-        else if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+        else
         {
             services.AddSingleton<IEncryptionService, AesEncryptionService>();
         }

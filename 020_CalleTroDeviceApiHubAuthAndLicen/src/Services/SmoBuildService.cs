@@ -43,10 +43,10 @@ internal class SmoBuildService : ISmoBuildService
         if (firmwareState.Data == null || firmwareState.Data.Progress == null)
             return ResponseResult.HttpError<int?>("api_error_basestation_cannot_connect_with_device");
 
-        if (firmwareState.Data.State == FirmwareUpdateInternalState.FirmwareUpdateInProgress)
+        if (firmwareState.Data.State == FirmwareUpdateInternalState.Updating)
             return ResponseResult.Ok<int?>(firmwareState.Data.Progress, ResponseMessageCode.FirmwareUpdateInProgress);
 
-        if (firmwareState.Data.State == FirmwareUpdateInternalState.FirmwareUpdateIdleState)
+        if (firmwareState.Data.State == FirmwareUpdateInternalState.Idle)
             return ResponseResult.Ok<int?>(firmwareState.Data.Progress, ResponseMessageCode.FirmwareUpdateIdleState);
 
         return ResponseResult.Ok<int?>(firmwareState.Data.Progress, ResponseMessageCode.Unknown);

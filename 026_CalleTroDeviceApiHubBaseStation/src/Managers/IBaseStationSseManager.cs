@@ -10,7 +10,7 @@ public interface IBaseStationSseManager : IDisposable
     Task<ResponseResult<bool>> OpenConnection(
         string ip,
         int baseStationId,
-        CancellationToken cancellationToken);
+        CancellationToken cancellationToken = default);
 
     Task<ResponseResult<bool>> OpenFirmwareUpdateConnection(
         ConnectionConfiguration connectionConfiguration,

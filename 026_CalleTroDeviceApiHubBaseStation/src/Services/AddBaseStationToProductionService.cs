@@ -8,6 +8,7 @@ using CalleTro.DeviceApiHub.Shared.Base;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
 using CalleTro.DeviceApiHub.Shared.Interfaces.UsageMark;
 using CalleTro.Production.Shared.Contracts;
+using CalleTro.Production.Shared.Entities;
 using MassTransit;
 using Microsoft.Extensions.Logging;
 
@@ -157,7 +158,7 @@ public class AddBaseStationToProductionService : DeviceBaseCreator, IAddBaseStat
 				"api_error_production_id_is_not_valid");
 		}
 
-		StageProductionModel? stageProduction =
+		StageProduction? stageProduction =
 			await _stageProductionView.GetStageProductionById(productionId);
 
 		if (stageProduction == null)

@@ -1,6 +1,5 @@
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.BuildingBlocks.Contracts.Responses;
-using CalleTro.DeviceApiHub.BaseStation.Services.Interfaces;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Models;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
@@ -165,7 +164,7 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
             }
 
             ResponseResult<bool> response = await _deviceCommunicationAdapter.UpdateAudioOutput(
-                baseStation.IpAddress, recorderIndex, new(audioLinkId.AudioLinkId, audioOutputInterface: recorderIndex));
+                baseStation.IpAddress, recorderIndex, new(audioLinkId.AudioLinkId, null, null, null, audioOutputIndex: recorderIndex));
 
             if (response.ErrorType != ErrorType.None)
             {

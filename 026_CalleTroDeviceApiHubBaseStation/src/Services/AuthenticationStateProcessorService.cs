@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.DeviceApiHub.AuthAndLicensing.Interfaces;
-using CalleTro.DeviceApiHub.BaseStation.Services.Interfaces;
 
 namespace CalleTro.DeviceApiHub.BaseStation.Services
 {

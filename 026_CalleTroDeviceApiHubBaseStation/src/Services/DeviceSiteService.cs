@@ -1,5 +1,4 @@
 using CalleTro.BuildingBlocks.Contracts.Responses;
-using CalleTro.DeviceApiHub.BaseStation.Interfaces;
 using CalleTro.DeviceApiHub.Contracts.Models;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
 

@@ -1,7 +1,6 @@
 using CalleTro.BuildingBlocks.Application.Wrappers;
 using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.DeviceApiHub.BaseStation.Application.Interfaces;
-using CalleTro.DeviceApiHub.Contracts.Abstractions;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 
 namespace CalleTro.DeviceApiHub.BaseStation.Application.Queries;

@@ -1,5 +1,4 @@
 using CalleTro.BuildingBlocks.Application.Wrappers;
-using CalleTro.DeviceApiHub.Contracts.Abstractions;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
 
 namespace CalleTro.DeviceApiHub.BaseStation.Application.Queries;

@@ -2,7 +2,6 @@ using CalleTro.BuildingBlocks.Application.Wrappers;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.DeviceApiHub.BaseStation.Application.Extensions;
-using CalleTro.DeviceApiHub.Contracts.Dps;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
 using MediatR;
 

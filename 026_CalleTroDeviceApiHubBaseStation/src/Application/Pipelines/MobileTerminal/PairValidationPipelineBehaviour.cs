@@ -1,7 +1,6 @@
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.DeviceApiHub.BaseStation.Application.Commands.MobileTerminal;
-using CalleTro.DeviceApiHub.Contracts.Dps;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
 using MediatR;
 

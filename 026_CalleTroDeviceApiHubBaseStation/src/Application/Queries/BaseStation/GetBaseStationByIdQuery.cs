@@ -4,7 +4,6 @@ using CalleTro.BuildingBlocks.Contracts.Responses;
 using CalleTro.DeviceApiHub.BaseStation.Application.Extensions;
 using CalleTro.DeviceApiHub.BaseStation.Services;
 using CalleTro.DeviceApiHub.Contracts.Dpc;
-using CalleTro.DeviceApiHub.Contracts.Dps;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
 using MediatR;
 
