@@ -25,7 +25,7 @@ public sealed class DeviceState
     private readonly Sessions _sessions;
     private string? _controlPassword;
 
-    public DeviceState(JsonObject seed, Sessions sessions, string deviceAddress, string? serial)
+    public DeviceState(JsonObject seed, Sessions sessions, string deviceAddress, string? serial, string? product)
     {
         _root = seed;
         _sessions = sessions;
@@ -62,6 +62,8 @@ public sealed class DeviceState
         {
             Find("/api/device/identity")!["serial"] = serial;
         }
+
+        Find("/api/device/identity")!["product"] = product ?? string.Empty;
     }
 
     /// <summary>

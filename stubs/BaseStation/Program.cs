@@ -1,7 +1,8 @@
 // Stand-in for the wireless base station (a device, not rebuilt): serves its REST + SSE protocol as
 // the back end's own code calls it (002's Config/sequencer.json paths, HttpProxyClient,
 // ServerSideEventsCommunication, SseClient), over HTTPS with a self-signed certificate made at start.
-// Start: dotnet run --project stubs/BaseStation -- --urls https://127.0.0.2:8443 [--serial X]
+// Start: dotnet run --project stubs/BaseStation -- --urls https://127.0.0.2:8443 --product P [--serial X]
+// where P is the product name the back end's device search expects of a base station.
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -18,7 +19,7 @@ builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 
 var sessions = new Sessions();
 var seed = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!;
-var state = new DeviceState(seed, sessions, url.Host, builder.Configuration["serial"]);
+var state = new DeviceState(seed, sessions, url.Host, builder.Configuration["serial"], builder.Configuration["product"]);
 var simulation = new Simulation(state, sessions);
 builder.Services.AddHostedService(_ => simulation);
 
