@@ -1,5 +1,3 @@
-using CalleTro.DeviceApiHub.Contracts.Notifications;
-using CalleTro.DeviceApiHub.Contracts.Notifications.Templates;
 
 using CalleTro.Contracts.Notifications.Generic;
 

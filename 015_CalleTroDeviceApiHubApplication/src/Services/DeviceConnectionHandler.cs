@@ -2,7 +2,6 @@ using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.DeviceApiHub.Application.Interfaces;
 using CalleTro.DeviceApiHub.Contracts.Dpc;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
-using CalleTro.DeviceApiHub.Shared.Mapping;
 using CalleTro.SSCv2.ServerSentEvents.Events;
 using Microsoft.Extensions.Logging;
 using CalleTro.DeviceApiHub.Contracts.ResultEvents;

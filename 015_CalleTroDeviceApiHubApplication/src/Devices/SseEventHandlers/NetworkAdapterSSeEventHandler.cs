@@ -8,9 +8,7 @@ using CalleTro.DeviceApiHub.Application.Interfaces;
 using CalleTro.DeviceApiHub.AuthAndLicensing.Interfaces;
 using CalleTro.DeviceApiHub.BaseStation.Managers;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
-using CalleTro.DeviceApiHub.Contracts.Events;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
-using CalleTro.DeviceApiHub.UsageMark.Interfaces;
 using CalleTro.SSCv2Connector.Events;
 
 using Microsoft.Extensions.Logging;

@@ -3,9 +3,7 @@ using System.Threading.Tasks;
 
 using CalleTro.DeviceApiHub.Application.Interfaces;
 using CalleTro.DeviceApiHub.Contracts.Dtos;
-using CalleTro.DeviceApiHub.Contracts.Events;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
-using CalleTro.DeviceApiHub.UsageMark.Interfaces;
 using CalleTro.SSCv2.ServerSentEvents.Events;
 using CalleTro.SSCv2Connector;
 using CalleTro.SSCv2Connector.Events;

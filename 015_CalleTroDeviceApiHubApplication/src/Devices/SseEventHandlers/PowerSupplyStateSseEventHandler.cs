@@ -6,7 +6,6 @@ using CalleTro.DeviceApiHub.Contracts.Dtos;
 using CalleTro.DeviceApiHub.Contracts.Enums;
 using CalleTro.DeviceApiHub.Contracts.Models;
 using CalleTro.DeviceApiHub.Shared.Interfaces;
-using CalleTro.DeviceApiHub.UsageMark.Interfaces;
 using CalleTro.SSCv2Connector.Events;
 
 using Microsoft.Extensions.Logging;
