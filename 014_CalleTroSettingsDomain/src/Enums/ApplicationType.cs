@@ -1,5 +1,6 @@
 /*
  * Settings section that a stored record belongs to; None is zero, the value of an unset field.
+ * The handlers name each section by a second name too: each pair shares one value.
  */
 namespace CalleTro.Settings.Domain.Enums
 {
@@ -8,6 +9,10 @@ namespace CalleTro.Settings.Domain.Enums
         None = 0,
         Notifications = 1,
         General = 2,
-        Profile = 3
+        Profile = 3,
+        NotificationSettings = Notifications,
+        GeneralSettings = General,
+        Desktop = General,
+        ProfileSettings = Profile
     }
 }

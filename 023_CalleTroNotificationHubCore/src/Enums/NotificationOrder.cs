@@ -1,10 +1,11 @@
 /*
- * Sort direction by timestamp: Asc is oldest first, Desc is newest first.
+ * Sort direction by timestamp: Asc is oldest first, Desc (also named NewestFirst) is newest first.
  */
 namespace CalleTro.NotificationHub.Core.Enums;
 
 public enum NotificationOrder
 {
     Asc,
-    Desc
+    Desc,
+    NewestFirst = Desc
 }
