@@ -4,6 +4,7 @@ using CalleTro.BuildingBlocks.Api.ModuleIntegration;
 using CalleTro.BuildingBlocks.Api.Settings;
 using CalleTro.BuildingBlocks.Api.Utils;
 using CalleTro.BuildingBlocks.Application;
+using CalleTro.DeviceApiHub.Extensions;
 using MassTransit;
 using Microsoft.Extensions.Options;
 using Serilog;
@@ -18,10 +19,19 @@ builder.Services.RegisterTokenAccess();
 
 builder.Services.AddSingleton<IPostConfigureOptions<Microsoft.AspNetCore.Mvc.MvcOptions>, ModuleRoutingMvcOptionsPostConfigure>();
 builder.Services.AddControllers();
+// The device module takes its MediatR handlers and sub-controllers from the loaded CalleTro.DeviceApiHub* assemblies.
+foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "CalleTro.DeviceApiHub*.dll"))
+    System.Reflection.Assembly.Load(System.Reflection.AssemblyName.GetAssemblyName(file));
+builder.Services.AddModuleWithSubControllers<CalleTro.DeviceApiHub.Startup>(builder.Configuration, "devicemodule", "CalleTro.DeviceApiHub");
 builder.Services.AddSignalR();
 
 builder.Services.AddMassTransit(bus =>
 {
+    bus.AddConsumer<CalleTro.DeviceApiHub.Application.Consumers.ProductionStartedEventConsumer>();
+    bus.AddConsumer<CalleTro.DeviceApiHub.Application.Consumers.ProductionDeletedEventProductionConsumer>();
+    bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.BaseStationRemovedFromProductionConsumer>();
+    bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.DeviceMatchingCompletedConsumer>();
+    bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.MobileTerminalRemovedFromProductionConsumer>();
     bus.UsingInMemory((context, cfg) => cfg.ConfigureEndpoints(context));
 });
 
@@ -35,6 +45,7 @@ foreach (var module in app.Services.GetServices<Module>())
     module.Startup.ConfigureModule(app, app.Environment);
 
 app.MapControllers();
+app.MapDeviceApiHub();
 
 app.Run();
 
