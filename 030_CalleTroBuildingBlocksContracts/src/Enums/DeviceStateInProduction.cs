@@ -2,12 +2,13 @@ namespace CalleTro.BuildingBlocks.Contracts.Enums;
 
 /// <summary>
 /// State of a device within a production. A device that runs in a production is Online (also named
-/// Running by callers).
+/// Running by callers); one whose connection is lost is Offline (also named NotResponding).
 /// </summary>
 public enum DeviceStateInProduction
 {
     Unknown = 0,
     Offline,
+    NotResponding = Offline,
     Online,
     Running = Online,
     BasicConfigured,
@@ -15,6 +16,5 @@ public enum DeviceStateInProduction
     SyncFailed,
     Error,
     NotConnected,
-    NotResponding,
     WrongWorkingPlace
 }
