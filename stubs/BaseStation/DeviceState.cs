@@ -203,6 +203,21 @@ public sealed class DeviceState
     }
 
     /// <summary>
+    /// A frequency in kHz inside an allowed range that needs no licence key (the licence is never
+    /// activated here), on that range's step.
+    /// </summary>
+    public bool AllowsFrequency(int frequency)
+    {
+        lock (_gate)
+        {
+            return ((JsonArray)Find("/api/rf/restrictions/allowedFreq")!).Any(r =>
+                r!["electronicKeyRequirements"] is JsonArray { Count: 0 }
+                && frequency >= (int)r["start"]! && frequency <= (int)r["end"]!
+                && (frequency - (int)r["start"]!) % (int)r["frequencyStepSize"]! == 0);
+        }
+    }
+
+    /// <summary>
     /// Ids of the antenna ports whose first binding is the scan channel.
     /// </summary>
     public List<string> ScanningPorts()

@@ -157,6 +157,17 @@ app.MapPut("/api/audio/interface/{name}", (string name, JsonObject body) =>
     return state.Update($"/api/audio/interface/{name}/status", patch) ? Results.Ok() : Results.NotFound();
 });
 
+// An RF channel takes only a frequency its RF restrictions allow.
+app.MapPut("/api/rf/channels/{id}", (string id, JsonObject body) =>
+{
+    if (body["frequency"] is JsonValue frequency && !state.AllowsFrequency(frequency.GetValue<int>()))
+    {
+        return Results.Conflict(new { reason = "FAILED_FREQUENCY_NOT_ALLOWED" });
+    }
+
+    return state.Update($"/api/rf/channels/{id}", body) ? Results.Ok() : Results.NotFound();
+});
+
 // Every other path: GET reads, PUT merges, POST adds to an array, DELETE removes an element.
 app.Map("/api/{**path}", async (HttpContext context, string path) =>
 {
