@@ -4,6 +4,8 @@ using CalleTro.BuildingBlocks.Api.ModuleIntegration;
 using CalleTro.BuildingBlocks.Api.Settings;
 using CalleTro.BuildingBlocks.Api.Utils;
 using CalleTro.BuildingBlocks.Application;
+using CalleTro.NotificationHub.Service.Extensions;
+using CalleTro.Settings.Api.Extensions;
 using CalleTro.DeviceApiHub.Extensions;
 using MassTransit;
 using Microsoft.Extensions.Options;
@@ -19,6 +21,8 @@ builder.Services.RegisterTokenAccess();
 
 builder.Services.AddSingleton<IPostConfigureOptions<Microsoft.AspNetCore.Mvc.MvcOptions>, ModuleRoutingMvcOptionsPostConfigure>();
 builder.Services.AddControllers();
+builder.Services.AddModule<CalleTro.Settings.Api.Startup>(builder.Configuration, "settingsmodule");
+builder.Services.AddModule<CalleTro.NotificationHub.Service.Startup>(builder.Configuration, "notificationmodule");
 // The device module takes its MediatR handlers and sub-controllers from the loaded CalleTro.DeviceApiHub* assemblies.
 foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "CalleTro.DeviceApiHub*.dll"))
     System.Reflection.Assembly.Load(System.Reflection.AssemblyName.GetAssemblyName(file));
@@ -32,6 +36,8 @@ builder.Services.AddMassTransit(bus =>
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.BaseStationRemovedFromProductionConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.DeviceMatchingCompletedConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.MobileTerminalRemovedFromProductionConsumer>();
+    bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationEventConsumer>();
+    bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationProductionEventConsumer>();
     bus.UsingInMemory((context, cfg) => cfg.ConfigureEndpoints(context));
 });
 
@@ -45,6 +51,8 @@ foreach (var module in app.Services.GetServices<Module>())
     module.Startup.ConfigureModule(app, app.Environment);
 
 app.MapControllers();
+app.MapSettingsHub();
+app.MapNotificationHub();
 app.MapDeviceApiHub();
 
 app.Run();
