@@ -1,0 +1,137 @@
+using System.Diagnostics;
+
+namespace CalleTro.Tests;
+
+/// <summary>
+/// A base-station stand-in (stubs/BaseStation, as the solution builds it) run as its own process on a
+/// loopback address, at the device port the program is set to, answering with the product name the
+/// device search expects. Each start makes a new device key; a pause keeps the process (key and
+/// password) and only stops it answering, as a device that drops off the network.
+/// </summary>
+public sealed class StandIn : IAsyncDisposable
+{
+    private static readonly TimeSpan StartTimeout = TimeSpan.FromSeconds(30);
+    private readonly int _port;
+    private readonly string _product;
+    private Process? _process;
+
+    private StandIn(string ip, int port, string? product)
+    {
+        Ip = ip;
+        _port = port;
+        _product = product ?? Product;
+    }
+
+    public string Ip { get; }
+
+    /// <summary>The product name the device search expects of a base station.</summary>
+    public static string Product => (string)typeof(CalleTro.DeviceApiHub.Application.Devices.Commands.SearchDeviceCommandHandler)
+        .GetField("BsStandardName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!;
+
+    /// <summary>Starts a base station, or with another product name a device that is none.</summary>
+    public static async Task<StandIn> Start(string ip, int port, string? product = null)
+    {
+        var standIn = new StandIn(ip, port, product);
+        await standIn.Start();
+        return standIn;
+    }
+
+    public async Task Start()
+    {
+        var dll = FindStandIn();
+        var start = new ProcessStartInfo("dotnet")
+        {
+            WorkingDirectory = Path.GetDirectoryName(dll)!,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        };
+        start.ArgumentList.Add(dll);
+        start.ArgumentList.Add("--urls");
+        start.ArgumentList.Add($"https://{Ip}:{_port}");
+        start.ArgumentList.Add("--product");
+        start.ArgumentList.Add(_product);
+        _process = Process.Start(start)!;
+        _process.OutputDataReceived += (_, _) => { };
+        _process.ErrorDataReceived += (_, _) => { };
+        _process.BeginOutputReadLine();
+        _process.BeginErrorReadLine();
+
+        using var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
+        using var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(2) };
+        var until = DateTime.UtcNow + StartTimeout;
+        while (DateTime.UtcNow < until && !_process.HasExited)
+        {
+            try
+            {
+                using var answer = await client.GetAsync($"https://{Ip}:{_port}/api/device/identity");
+                if (answer.IsSuccessStatusCode)
+                {
+                    return;
+                }
+            }
+            catch (HttpRequestException)
+            {
+            }
+            catch (TaskCanceledException)
+            {
+            }
+
+            await Task.Delay(200);
+        }
+
+        await Stop();
+        throw new InvalidOperationException($"The base-station stand-in did not start on {Ip}:{_port}");
+    }
+
+    public async Task Stop()
+    {
+        if (_process == null)
+        {
+            return;
+        }
+
+        if (!_process.HasExited)
+        {
+            _process.Kill(entireProcessTree: true);
+        }
+
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+        await _process.WaitForExitAsync(timeout.Token);
+        _process.Dispose();
+        _process = null;
+    }
+
+    public Task Pause() => Signal("STOP");
+
+    public Task Resume() => Signal("CONT");
+
+    public async ValueTask DisposeAsync()
+    {
+        await Resume();
+        await Stop();
+    }
+
+    private async Task Signal(string signal)
+    {
+        if (_process is { HasExited: false })
+        {
+            using var kill = Process.Start("kill", $"-{signal} {_process.Id}");
+            await kill.WaitForExitAsync();
+        }
+    }
+
+    private static string FindStandIn()
+    {
+        var folder = new DirectoryInfo(AppContext.BaseDirectory);
+        while (folder != null && !File.Exists(Path.Combine(folder.FullName, "CalleTro.slnx")))
+        {
+            folder = folder.Parent;
+        }
+
+        var bin = new DirectoryInfo(Path.Combine(folder?.FullName ?? ".", "stubs", "BaseStation", "bin"));
+        return (bin.Exists ? bin.GetFiles("BaseStation.dll", SearchOption.AllDirectories) : [])
+                   .OrderByDescending(f => f.LastWriteTimeUtc).FirstOrDefault()?.FullName
+               ?? throw new FileNotFoundException("Build stubs/BaseStation first (it is in the solution)");
+    }
+}
