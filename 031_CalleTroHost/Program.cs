@@ -5,6 +5,8 @@ using CalleTro.BuildingBlocks.Api.Settings;
 using CalleTro.BuildingBlocks.Api.Utils;
 using CalleTro.BuildingBlocks.Application;
 using CalleTro.NotificationHub.Service.Extensions;
+using CalleTro.Production.Api.Extensions;
+using CalleTro.Production.Api.Hub;
 using CalleTro.Settings.Api.Extensions;
 using CalleTro.DeviceApiHub.Extensions;
 using MassTransit;
@@ -23,6 +25,8 @@ builder.Services.AddSingleton<IPostConfigureOptions<Microsoft.AspNetCore.Mvc.Mvc
 builder.Services.AddControllers();
 builder.Services.AddModule<CalleTro.Settings.Api.Startup>(builder.Configuration, "settingsmodule");
 builder.Services.AddModule<CalleTro.NotificationHub.Service.Startup>(builder.Configuration, "notificationmodule");
+builder.Services.AddModule<CalleTro.Production.Api.Startup>(builder.Configuration, "productionmodule");
+builder.Services.AddProductionSwagger();
 // The device module takes its MediatR handlers and sub-controllers from the loaded CalleTro.DeviceApiHub* assemblies.
 foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "CalleTro.DeviceApiHub*.dll"))
     System.Reflection.Assembly.Load(System.Reflection.AssemblyName.GetAssemblyName(file));
@@ -38,6 +42,10 @@ builder.Services.AddMassTransit(bus =>
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.MobileTerminalRemovedFromProductionConsumer>();
     bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationEventConsumer>();
     bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationProductionEventConsumer>();
+    bus.AddConsumer<CalleTro.Production.Application.Consumers.NewDeviceEventConsumer>();
+    bus.AddConsumer<CalleTro.Production.Application.Consumers.MobileTerminalAddedEventConsumer>();
+    bus.AddConsumer<CalleTro.Production.Application.Consumers.MobileTerminalUnpairedEventConsumer>();
+    bus.AddConsumer<CalleTro.Production.Application.Consumers.ProductionRemoveMobileTerminalsEventConsumer>();
     bus.UsingInMemory((context, cfg) => cfg.ConfigureEndpoints(context));
 });
 
@@ -50,10 +58,12 @@ app.UseMiddleware<RequestTokenHandler>();
 foreach (var module in app.Services.GetServices<Module>())
     module.Startup.ConfigureModule(app, app.Environment);
 
+app.UseSwagger();
 app.MapControllers();
 app.MapSettingsHub();
 app.MapNotificationHub();
 app.MapDeviceApiHub();
+app.MapProductionHub();
 
 app.Run();
 

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR.Client;
 
@@ -14,6 +15,10 @@ public sealed class HostFixture : IDisposable
         DataFolder = Directory.CreateTempSubdirectory("calletro-tests").FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", DataFolder);
         Factory = new WebApplicationFactory<Program>();
+        // Kestrel on a free loopback port, so hub clients connect over WebSockets as browsers do (the
+        // program's logging middleware buffers response bodies, which the in-memory test server's
+        // WebSockets and the streaming transports cannot pass).
+        Factory.UseKestrel(0);
         Client = Factory.CreateClient();
     }
 
@@ -26,7 +31,7 @@ public sealed class HostFixture : IDisposable
     public async Task<HubConnection> ConnectHub(string path)
     {
         var connection = new HubConnectionBuilder()
-            .WithUrl(new Uri(Factory.Server.BaseAddress, path), o => o.HttpMessageHandlerFactory = _ => Factory.Server.CreateHandler())
+            .WithUrl(new Uri(Client.BaseAddress!, path), o => o.Transports = HttpTransportType.WebSockets)
             .Build();
         await connection.StartAsync();
         return connection;
