@@ -44,8 +44,11 @@ public static class TZNames
         return CountryNames.GetOrAdd(languageCode.ToLowerInvariant(), language =>
         {
             var comparer = StringComparer.Create(CultureInfo.GetCultureInfo(language), false);
+            // The parent of the language's specific culture keeps its script (zh-CN's is zh-Hans), so
+            // every name comes in one script whatever script the country itself writes.
+            var culture = CultureInfo.CreateSpecificCulture(language).Parent.Name;
             return Locations.Select(location => location.CountryCode).Distinct()
-                .Select(code => (Code: code, Name: new RegionInfo($"{language}-{code}").NativeName))
+                .Select(code => (Code: code, Name: new RegionInfo($"{culture}-{code}").NativeName))
                 .OrderBy(country => country.Name, comparer)
                 .ToDictionary(country => country.Code, country => country.Name);
         });

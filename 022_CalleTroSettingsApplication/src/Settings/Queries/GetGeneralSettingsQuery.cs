@@ -32,8 +32,8 @@ public class GetGeneralSettingsQueryHandler(
         var defaults = await generalSettingsService.GetDefaultGeneralApplicationSettings(query.UserIdentity);
         await repository.InsertSettings(defaults);
 
-        return BuildingBlocks.Contracts.Responses.ResponseResult.Ok(generalSettingsService
-            .GetDefaultGeneralSettings()
+        return BuildingBlocks.Contracts.Responses.ResponseResult.Ok(defaults
+            .Content.DeserializeToGeneralSettings()
             .AddSessionId(applicationInstanceId)
             .MapToGeneralSettingsDto());
     }
