@@ -9,6 +9,7 @@ using CalleTro.Production.Api.Extensions;
 using CalleTro.Production.Api.Hub;
 using CalleTro.Settings.Api.Extensions;
 using CalleTro.DeviceApiHub.Extensions;
+using CalleTro.Matching;
 using MassTransit;
 using Microsoft.Extensions.Options;
 using Serilog;
@@ -31,6 +32,7 @@ builder.Services.AddProductionSwagger();
 foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "CalleTro.DeviceApiHub*.dll"))
     System.Reflection.Assembly.Load(System.Reflection.AssemblyName.GetAssemblyName(file));
 builder.Services.AddModuleWithSubControllers<CalleTro.DeviceApiHub.Startup>(builder.Configuration, "devicemodule", "CalleTro.DeviceApiHub");
+builder.Services.AddModule<CalleTro.Matching.Startup>(builder.Configuration, "devicemodule");
 builder.Services.AddSignalR();
 
 builder.Services.AddMassTransit(bus =>
@@ -46,6 +48,7 @@ builder.Services.AddMassTransit(bus =>
     bus.AddConsumer<CalleTro.Production.Application.Consumers.MobileTerminalAddedEventConsumer>();
     bus.AddConsumer<CalleTro.Production.Application.Consumers.MobileTerminalUnpairedEventConsumer>();
     bus.AddConsumer<CalleTro.Production.Application.Consumers.ProductionRemoveMobileTerminalsEventConsumer>();
+    bus.AddMatching();
     bus.UsingInMemory((context, cfg) => cfg.ConfigureEndpoints(context));
 });
 

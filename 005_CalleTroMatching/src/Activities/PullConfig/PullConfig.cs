@@ -38,6 +38,9 @@ public class PullConfig : MatchingActivityBase<MatchingArguments, MatchingLog>
         
         await _orphanedAudioLinksService.DeleteOrphanedAudioLinksIfNeeded(ipAddress, baseStation!);
         
+        // The device's configuration replaces the production's record of this base station.
+        baseStation!.Id = productionBaseStation.Id;
+        baseStation.ProductionId = productionBaseStation.ProductionId;
         await _deviceApiHubRepository.UpdateBaseStation(baseStation!);
         
         return Completed(context, productionDeviceId: productionBaseStation?.Id);//get prod id to complete response
