@@ -143,6 +143,11 @@ internal class ProductionContextRepository : IProductionContextRepository
             return DeviceStateInProduction.Error;
         }
 
+        if (productionState == ProductionState.Offline)
+        {
+            return DeviceStateInProduction.Offline;
+        }
+
         return DeviceStateInProduction.Online;
     }
 }
