@@ -9,8 +9,12 @@ namespace CalleTro.Matching;
 /// <summary>
 /// The matching part as a module: its controller takes the route prefix the host gives it.
 /// </summary>
-public class Startup(IConfiguration configuration) : IModuleStartup
+public class Startup : IModuleStartup
 {
+    public Startup(IConfiguration configuration)
+    {
+    }
+
     public void ConfigureModuleServices(IServiceCollection services)
     {
         services.RegisterMatching();
