@@ -1,5 +1,7 @@
 using System.Net;
+using System.Net.Http.Headers;
 using System.Net.Http.Json;
+using System.Text;
 using System.Text.Json;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.Contracts.BaseStation;
@@ -8,6 +10,7 @@ using CalleTro.Contracts.Production;
 using MassTransit;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace CalleTro.Tests;
@@ -21,6 +24,7 @@ public class ProductionJobsTests(HostFixture host)
     private const string Api = "api/productionmodule/StageProduction";
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
     private readonly HttpClient _client = host.Client;
+    private readonly int _devicePort = host.Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
 
     [Fact]
     public async Task P3_create_announces_ProductionCreated_and_refuses_a_taken_name()
@@ -97,6 +101,29 @@ public class ProductionJobsTests(HostFixture host)
         await offline.WaitAsync(Wait);
         Assert.Equal(HttpStatusCode.BadRequest, (await _client.PutAsync($"{Api}/{second}/Flying", null)).StatusCode);
         Assert.Equal(HttpStatusCode.NotFound, (await _client.PutAsync($"{Api}/99999/Online", null)).StatusCode);
+    }
+
+    [Fact]
+    public async Task P5_P11_Online_opens_the_device_connection_Offline_closes_it_and_solo_control_marks_the_device()
+    {
+        await using var device = await StandIn.Start("127.0.0.71", _devicePort);
+        var production = Id(await Create(NewName()));
+        using var deviceClient = DeviceClient(device.Ip);
+        Assert.Equal("InitialUserActive", await Message(await _client.PostAsJsonAsync("api/devicemodule/authenticationstate/claim", new { ipAddress = device.Ip })));
+        var id = (await Data(await _client.PostAsJsonAsync($"api/devicemodule/basestation/{production}/devices", new { ipAddress = device.Ip }))).GetInt32();
+        Assert.Equal(HttpStatusCode.OK, (await _client.PutAsync($"{Api}/{production}/Online", null)).StatusCode);
+
+        Assert.Equal(HttpStatusCode.OK, (await _client.PutAsync($"{Api}/{production}/Offline", null)).StatusCode);
+        await Until(async () => (await BaseStation(id)).GetProperty("stateInProduction").GetInt32() == (int)DeviceStateInProduction.Offline);
+        Assert.Equal(HttpStatusCode.OK, (await _client.PutAsync($"{Api}/{production}/Online", null)).StatusCode);
+        await Until(async () => (await BaseStation(id)).GetProperty("stateInProduction").GetInt32() == (int)DeviceStateInProduction.Online);
+        Assert.True((await deviceClient.PutAsJsonAsync("/api/device/site", new { deviceName = "Renamed on the device" })).IsSuccessStatusCode);
+        await Until(async () => (await BaseStation(id)).GetProperty("deviceName").GetString() == "Renamed on the device");
+
+        Assert.True((await Data(await _client.PutAsync($"{Api}/{production}/SetSoloControl", null))).GetBoolean());
+        Assert.NotEqual("", await UsedBy(deviceClient));
+        Assert.True((await Data(await _client.PutAsync($"{Api}/{production}/UnsetSoloControl", null))).GetBoolean());
+        Assert.Equal("", await UsedBy(deviceClient));
     }
 
     [Fact]
@@ -235,6 +262,20 @@ public class ProductionJobsTests(HostFixture host)
         Assert.True(json.GetProperty("components").GetProperty("securitySchemes").TryGetProperty("Bearer-production", out _));
         Assert.True(json.GetProperty("security")[0].TryGetProperty("Bearer-production", out _));
     }
+
+    private async Task<JsonElement> BaseStation(int id) => await Data(await _client.GetAsync($"api/devicemodule/basestation/{id}"));
+
+    /// <summary>The stand-in itself, as the initial user of a device claimed without a password.</summary>
+    private HttpClient DeviceClient(string ip)
+    {
+        var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
+        var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{ip}:{_devicePort}"), Timeout = TimeSpan.FromSeconds(5) };
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("initialFenlanix:fenlanix")));
+        return client;
+    }
+
+    private static async Task<string?> UsedBy(HttpClient device) =>
+        (await device.GetFromJsonAsync<JsonElement>("/api/ssc/usagemark")).GetProperty("usedBy").GetString();
 
     private static string NewName() => "Show " + Guid.NewGuid().ToString("N")[..8];
 
