@@ -54,8 +54,10 @@ builder.Services.AddMassTransit(bus =>
 
 var app = builder.Build();
 
-app.UseMiddleware<CustomExceptionHandler>();
+// The logging middleware buffers the response body and drops the buffer when an exception passes
+// it, so the exception handler answers inside it (outside, a BusinessException ended as an empty 500).
 app.UseMiddleware<ApiHttpLoggingMiddleware>();
+app.UseMiddleware<CustomExceptionHandler>();
 app.UseMiddleware<RequestTokenHandler>();
 
 foreach (var module in app.Services.GetServices<Module>())
