@@ -4,12 +4,12 @@ using CalleTro.BuildingBlocks.Api.ModuleIntegration;
 using CalleTro.BuildingBlocks.Api.Settings;
 using CalleTro.BuildingBlocks.Api.Utils;
 using CalleTro.BuildingBlocks.Application;
+using CalleTro.DeviceApiHub.Extensions;
+using CalleTro.Matching;
 using CalleTro.NotificationHub.Service.Extensions;
 using CalleTro.Production.Api.Extensions;
 using CalleTro.Production.Api.Hub;
 using CalleTro.Settings.Api.Extensions;
-using CalleTro.DeviceApiHub.Extensions;
-using CalleTro.Matching;
 using MassTransit;
 using Microsoft.Extensions.Options;
 using Serilog;
@@ -37,13 +37,13 @@ builder.Services.AddSignalR();
 
 builder.Services.AddMassTransit(bus =>
 {
+    bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationEventConsumer>();
+    bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationProductionEventConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.Application.Consumers.ProductionStartedEventConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.Application.Consumers.ProductionDeletedEventProductionConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.BaseStationRemovedFromProductionConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.DeviceMatchingCompletedConsumer>();
     bus.AddConsumer<CalleTro.DeviceApiHub.BaseStation.Application.Consumers.MobileTerminalRemovedFromProductionConsumer>();
-    bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationEventConsumer>();
-    bus.AddConsumer<CalleTro.NotificationHub.Service.Consumers.NotificationProductionEventConsumer>();
     bus.AddConsumer<CalleTro.Production.Application.Consumers.NewDeviceEventConsumer>();
     bus.AddConsumer<CalleTro.Production.Application.Consumers.MobileTerminalAddedEventConsumer>();
     bus.AddConsumer<CalleTro.Production.Application.Consumers.MobileTerminalUnpairedEventConsumer>();
@@ -65,9 +65,9 @@ foreach (var module in app.Services.GetServices<Module>())
 
 app.UseSwagger();
 app.MapControllers();
+app.MapDeviceApiHub();
 app.MapSettingsHub();
 app.MapNotificationHub();
-app.MapDeviceApiHub();
 app.MapProductionHub();
 
 app.Run();
