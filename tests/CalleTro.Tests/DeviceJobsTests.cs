@@ -115,11 +115,11 @@ public class DeviceJobsTests(HostFixture host)
             e => e.GetProperty("id").GetInt32() == id && e.GetProperty("stateInProduction").GetInt32() == Online);
         var available = Listen(sscv2Hub, "DeviceAvailableForReconnection", e => e.GetProperty("deviceIp").GetString() == device.Ip);
 
-        await device.Pause();
+        device.Pause();
         await offline.WaitAsync(Wait);
         Assert.Equal(Offline, await StateInProduction(id));
 
-        await device.Resume();
+        device.Resume();
         await Task.WhenAll(online, available).WaitAsync(Wait);
         Assert.Equal(Online, await StateInProduction(id));
     }

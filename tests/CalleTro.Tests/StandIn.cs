@@ -102,22 +102,27 @@ public sealed class StandIn : IAsyncDisposable
         _process = null;
     }
 
-    public Task Pause() => Signal("STOP");
+    public void Pause() => Signal(SigStop);
 
-    public Task Resume() => Signal("CONT");
+    public void Resume() => Signal(SigCont);
 
     public async ValueTask DisposeAsync()
     {
-        await Resume();
+        Resume();
         await Stop();
     }
 
-    private async Task Signal(string signal)
+    private const int SigCont = 18;
+    private const int SigStop = 19;
+
+    [System.Runtime.InteropServices.DllImport("libc", EntryPoint = "kill")]
+    private static extern int SendSignal(int pid, int signal);
+
+    private void Signal(int signal)
     {
         if (_process is { HasExited: false })
         {
-            using var kill = Process.Start("kill", $"-{signal} {_process.Id}");
-            await kill.WaitForExitAsync();
+            SendSignal(_process.Id, signal);
         }
     }
 
