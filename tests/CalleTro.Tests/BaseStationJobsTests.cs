@@ -95,9 +95,9 @@ public class BaseStationJobsTests(HostFixture host)
         await using var device = await StandIn("127.0.0.23");
         var id = await Add(await Production(), device.Ip, claim: true);
 
-        var scan = await _client.PutAsJsonAsync($"{Api}/basestation/{id}/frequencyScan",
-            new { active = true, antennaPortId = 2, antennaPortChannelId = 0, bandwidthResolution = 0, sweepTime = 500, refLevel = -30 });
-        Assert.True((await Data(scan)).GetBoolean());
+        // The device is online once its connection is up, which follows the add.
+        await Until(async () => (await _client.PutAsJsonAsync($"{Api}/basestation/{id}/frequencyScan",
+            new { active = true, antennaPortId = 2, antennaPortChannelId = 0, bandwidthResolution = 0, sweepTime = 500, refLevel = -30 })).IsSuccessStatusCode);
 
         var config = await DeviceGet(device.Ip, "/api/rf/scan/c/0/config");
         Assert.Equal(("40kHz", 500, -30), (config.GetProperty("rbw").GetString(), config.GetProperty("sweepTime").GetInt32(), config.GetProperty("refLevel").GetInt32()));
