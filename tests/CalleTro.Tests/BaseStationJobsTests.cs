@@ -255,26 +255,11 @@ public class BaseStationJobsTests(HostFixture host)
     private async Task<int> StateInProduction(int id) =>
         (await Data(await _client.GetAsync($"{Api}/basestation/{id}"))).GetProperty("stateInProduction").GetInt32();
 
-    /// <summary>The stand-in itself, as the initial user of an unclaimed device.</summary>
-    private HttpClient DeviceClient(string ip)
-    {
-        var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
-        var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{ip}:{_devicePort}"), Timeout = TimeSpan.FromSeconds(5) };
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("initialFenlanix:fenlanix")));
-        return client;
-    }
+    private HttpClient DeviceClient(string ip) => Tests.StandIn.DeviceClient(ip, _devicePort);
 
-    private async Task<JsonElement> DeviceGet(string ip, string path)
-    {
-        using var client = DeviceClient(ip);
-        return await client.GetFromJsonAsync<JsonElement>(path);
-    }
+    private Task<JsonElement> DeviceGet(string ip, string path) => Tests.StandIn.DeviceGet(ip, _devicePort, path);
 
-    private async Task DevicePut(string ip, string path, object body)
-    {
-        using var client = DeviceClient(ip);
-        Assert.True((await client.PutAsJsonAsync(path, body)).IsSuccessStatusCode);
-    }
+    private Task DevicePut(string ip, string path, object body) => Tests.StandIn.DevicePut(ip, _devicePort, path, body);
 
     private static bool Contains(byte[] bytes, string text) => bytes.AsSpan().IndexOf(Encoding.UTF8.GetBytes(text)) >= 0;
 

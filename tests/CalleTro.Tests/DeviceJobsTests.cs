@@ -152,26 +152,9 @@ public class DeviceJobsTests(HostFixture host)
     private async Task<int> StateInProduction(int id) =>
         (await Data(await _client.GetAsync($"{Api}/basestation/{id}"))).GetProperty("stateInProduction").GetInt32();
 
-    /// <summary>The stand-in itself, as the initial user of a device claimed without a password.</summary>
-    private HttpClient DeviceClient(string ip)
-    {
-        var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
-        var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{ip}:{_port}"), Timeout = TimeSpan.FromSeconds(5) };
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("initialFenlanix:fenlanix")));
-        return client;
-    }
+    private Task<JsonElement> DeviceGet(string ip, string path) => Tests.StandIn.DeviceGet(ip, _port, path);
 
-    private async Task<JsonElement> DeviceGet(string ip, string path)
-    {
-        using var client = DeviceClient(ip);
-        return await client.GetFromJsonAsync<JsonElement>(path);
-    }
-
-    private async Task DevicePut(string ip, string path, object body)
-    {
-        using var client = DeviceClient(ip);
-        Assert.True((await client.PutAsJsonAsync(path, body)).IsSuccessStatusCode, path);
-    }
+    private Task DevicePut(string ip, string path, object body) => Tests.StandIn.DevicePut(ip, _port, path, body);
 
     private static async Task<JsonElement> Data(HttpResponseMessage response)
     {

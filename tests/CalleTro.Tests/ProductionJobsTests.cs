@@ -265,14 +265,7 @@ public class ProductionJobsTests(HostFixture host)
 
     private async Task<JsonElement> BaseStation(int id) => await Data(await _client.GetAsync($"api/devicemodule/basestation/{id}"));
 
-    /// <summary>The stand-in itself, as the initial user of a device claimed without a password.</summary>
-    private HttpClient DeviceClient(string ip)
-    {
-        var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
-        var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{ip}:{_devicePort}"), Timeout = TimeSpan.FromSeconds(5) };
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("initialFenlanix:fenlanix")));
-        return client;
-    }
+    private HttpClient DeviceClient(string ip) => Tests.StandIn.DeviceClient(ip, _devicePort);
 
     private static async Task<string?> UsedBy(HttpClient device) =>
         (await device.GetFromJsonAsync<JsonElement>("/api/ssc/usagemark")).GetProperty("usedBy").GetString();

@@ -1,4 +1,8 @@
 using System.Diagnostics;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
 
 namespace CalleTro.Tests;
 
@@ -124,6 +128,27 @@ public sealed class StandIn : IAsyncDisposable
         {
             SendSignal(_process.Id, signal);
         }
+    }
+
+    /// <summary>The stand-in itself, as the initial user of a device claimed without a password.</summary>
+    public static HttpClient DeviceClient(string ip, int port)
+    {
+        var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
+        var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{ip}:{port}"), Timeout = TimeSpan.FromSeconds(5) };
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("initialFenlanix:fenlanix")));
+        return client;
+    }
+
+    public static async Task<JsonElement> DeviceGet(string ip, int port, string path)
+    {
+        using var client = DeviceClient(ip, port);
+        return await client.GetFromJsonAsync<JsonElement>(path);
+    }
+
+    public static async Task DevicePut(string ip, int port, string path, object body)
+    {
+        using var client = DeviceClient(ip, port);
+        Assert.True((await client.PutAsJsonAsync(path, body)).IsSuccessStatusCode, path);
     }
 
     private static string FindStandIn()
