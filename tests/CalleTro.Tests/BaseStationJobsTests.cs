@@ -11,6 +11,7 @@ using MassTransit;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -262,20 +263,6 @@ public class BaseStationJobsTests(HostFixture host)
     private Task DevicePut(string ip, string path, object body) => Tests.StandIn.DevicePut(ip, _devicePort, path, body);
 
     private static bool Contains(byte[] bytes, string text) => bytes.AsSpan().IndexOf(Encoding.UTF8.GetBytes(text)) >= 0;
-
-    private static async Task<JsonElement> Data(HttpResponseMessage response)
-    {
-        var body = await Body(response);
-        Assert.True(response.IsSuccessStatusCode, body.ToString());
-        return body.GetProperty("data");
-    }
-
-    private static async Task<string?> Message(HttpResponseMessage response) =>
-        (await Body(response)).GetProperty("message").GetString();
-
-    /// <summary>The result body, read as text so that both its data and its message can be read.</summary>
-    private static async Task<JsonElement> Body(HttpResponseMessage response) =>
-        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
 
     private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
     {

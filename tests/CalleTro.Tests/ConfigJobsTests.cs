@@ -6,6 +6,7 @@ using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -43,9 +44,9 @@ public sealed class ConfigStation : IAsyncLifetime
                 new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes($"controlFenlanix:{Password}")));
 
             var production = await host.Client.PostAsJsonAsync("api/productionmodule/StageProduction", new { name = "Config " + Guid.NewGuid().ToString("N")[..8], icon = "mic" });
-            var productionId = (await ConfigJobsTests.Data(production)).GetProperty("id").GetInt32();
-            await ConfigJobsTests.Data(await host.Client.PostAsJsonAsync("api/devicemodule/authenticationstate/claim", new { ipAddress = Ip, password = Password }));
-            _id = (await ConfigJobsTests.Data(await host.Client.PostAsJsonAsync($"api/devicemodule/basestation/{productionId}/devices",
+            var productionId = (await Data(production)).GetProperty("id").GetInt32();
+            await Data(await host.Client.PostAsJsonAsync("api/devicemodule/authenticationstate/claim", new { ipAddress = Ip, password = Password }));
+            _id = (await Data(await host.Client.PostAsJsonAsync($"api/devicemodule/basestation/{productionId}/devices",
                 new { ipAddress = Ip, enablePullStrategy = true }))).GetInt32();
             await ConfigJobsTests.Until(async () => (await ConfigJobsTests.Station(host.Client, _id)).GetProperty("stateInProduction").GetInt32() == 2);
             return _id;
@@ -322,13 +323,6 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
         var noAddress = await _client.PutAsJsonAsync($"{Api}/networkadapter/{id}/update", new { method = "Fixed", address = " " });
         Assert.Equal((HttpStatusCode.BadRequest, "api_error_ip_address_invalid_pattern"), (noAddress.StatusCode, await Message(noAddress)));
         Assert.Equal(ConfigStation.Ip, (await Station(_client, id)).GetProperty("ipAddress").GetString());
-    }
-
-    internal static async Task<JsonElement> Data(HttpResponseMessage response)
-    {
-        var body = await response.Content.ReadFromJsonAsync<JsonElement>();
-        Assert.True(response.IsSuccessStatusCode, body.ToString());
-        return body.GetProperty("data");
     }
 
     internal static async Task<JsonElement> Station(HttpClient client, int id) =>

@@ -6,6 +6,7 @@ using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -155,13 +156,6 @@ public class DeviceJobsTests(HostFixture host)
     private Task<JsonElement> DeviceGet(string ip, string path) => Tests.StandIn.DeviceGet(ip, _port, path);
 
     private Task DevicePut(string ip, string path, object body) => Tests.StandIn.DevicePut(ip, _port, path, body);
-
-    private static async Task<JsonElement> Data(HttpResponseMessage response)
-    {
-        var body = await response.Content.ReadFromJsonAsync<JsonElement>();
-        Assert.True(response.IsSuccessStatusCode, body.ToString());
-        return body.GetProperty("data");
-    }
 
     private static async Task AssertRefused(Task<HttpResponseMessage> call, HttpStatusCode status, string message)
     {

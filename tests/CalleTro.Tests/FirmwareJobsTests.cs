@@ -6,6 +6,7 @@ using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -249,15 +250,4 @@ public class FirmwareJobsTests(HostFixture host, FirmwareJobsTests.Device device
 
     private static int? State(JsonElement e) => e.GetProperty("state").ValueKind == JsonValueKind.Number ? e.GetProperty("state").GetInt32() : null;
 
-    private static async Task<JsonElement> Data(HttpResponseMessage response)
-    {
-        var body = await Body(response);
-        Assert.True(response.IsSuccessStatusCode, body.ToString());
-        return body.GetProperty("data");
-    }
-
-    private static async Task<string?> Message(HttpResponseMessage response) => (await Body(response)).GetProperty("message").GetString();
-
-    private static async Task<JsonElement> Body(HttpResponseMessage response) =>
-        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
 }

@@ -7,6 +7,7 @@ using CalleTro.Matching.Shared.Events;
 using MassTransit;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -155,13 +156,6 @@ public class MatchingJobsTests(HostFixture host, MatchingJobsTests.MatchingRun r
     {
         var baseStation = await Data(await _client.GetAsync($"api/devicemodule/basestation/{device}"));
         return ((CalleTro.BuildingBlocks.Contracts.Enums.DeviceStateInProduction)baseStation.GetProperty("stateInProduction").GetInt32()).ToString();
-    }
-
-    private static async Task<JsonElement> Data(HttpResponseMessage response)
-    {
-        var body = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, body);
-        return JsonDocument.Parse(body).RootElement.GetProperty("data").Clone();
     }
 
     private static async Task<int> CreateProduction(HttpClient client) =>

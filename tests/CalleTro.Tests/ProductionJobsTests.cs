@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -288,16 +289,6 @@ public class ProductionJobsTests(HostFixture host)
     private static int[] Terminals(JsonElement production, int deviceId) => production.GetProperty("devices").EnumerateArray()
         .Where(d => d.GetProperty("deviceId").GetInt32() == deviceId).SelectMany(d => d.GetProperty("sortedMobileTerminals").EnumerateArray())
         .OrderBy(t => t.GetProperty("sortingIndex").GetInt32()).Select(t => t.GetProperty("mobileTerminalId").GetInt32()).ToArray();
-
-    private static async Task<JsonElement> Data(HttpResponseMessage response)
-    {
-        var body = await response.Content.ReadFromJsonAsync<JsonElement>();
-        Assert.True(response.IsSuccessStatusCode, body.ToString());
-        return body.GetProperty("data");
-    }
-
-    private static async Task<string?> Message(HttpResponseMessage response) =>
-        (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("message").GetString();
 
     private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
     {
