@@ -66,7 +66,7 @@ public class ProductionJobsTests(HostFixture host)
     }
 
     [Fact]
-    public async Task P4_rename_announces_the_change_and_refuses_an_empty_name()
+    public async Task P4_rename_announces_the_change_changes_the_icon_alone_and_refuses_an_empty_or_taken_name()
     {
         await using var hub = await host.ConnectHub("/api/productionHub");
         var id = Id(await Create(NewName()));
@@ -77,6 +77,12 @@ public class ProductionJobsTests(HostFixture host)
 
         Assert.Equal("guitar", renamed.GetProperty("icon").GetString());
         Assert.Equal(id, Id(await changed.WaitAsync(Wait)));
+        var iconOnly = await Data(await _client.PutAsJsonAsync($"{Api}/{id}", new { name = newName, icon = "sun" }));
+        Assert.Equal("sun", iconOnly.GetProperty("icon").GetString());
+        var other = await Create(NewName());
+        var taken = await _client.PutAsJsonAsync($"{Api}/{Id(other)}", new { name = newName, icon = "sun" });
+        Assert.Equal(HttpStatusCode.BadRequest, taken.StatusCode);
+        Assert.Equal("api_error_production_name_already_exists", await Message(taken));
         var empty = await _client.PutAsJsonAsync($"{Api}/{id}", new { name = "", icon = "guitar" });
         Assert.Equal(HttpStatusCode.BadRequest, empty.StatusCode);
         Assert.Equal("api_error_production_name_cannot_be_null_or_empty", await Message(empty));

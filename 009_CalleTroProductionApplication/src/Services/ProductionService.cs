@@ -207,7 +207,9 @@ namespace CalleTro.Production.Application.Services
             if (string.IsNullOrEmpty(production.Name))
                 return ResponseResult.ValidationError<StageProductionDto>("api_error_production_name_cannot_be_null_or_empty");
 
-            var result = await _productionNameValidator.ValidateAsync(production.Name);
+            var result = production.Name == persistedProduction.Name
+                ? ResponseResult.Ok(production.Name)
+                : await _productionNameValidator.ValidateAsync(production.Name);
             if (result.ErrorType != ErrorType.None)
                 return ResponseResult.ValidationError<StageProductionDto>(result.Message!);
 
