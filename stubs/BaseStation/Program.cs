@@ -2,7 +2,9 @@
 // the back end's own code calls it (002's Config/sequencer.json paths, HttpProxyClient,
 // ServerSideEventsCommunication, SseClient), over HTTPS with a self-signed certificate made at start.
 // Start: dotnet run --project stubs/BaseStation -- --urls https://127.0.0.2:8443 --product P [--serial X]
-// where P is the product name the back end's device search expects of a base station.
+// where P is the product name the back end's device search expects of a base station. With several
+// urls ("https://127.0.0.2:8443;https://127.0.0.3:8443") it answers at each address, as one device
+// that may be given another address; its network interface starts with the first.
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -11,9 +13,10 @@ using BaseStation;
 using Microsoft.AspNetCore.Mvc;
 
 var builder = WebApplication.CreateBuilder(args);
-var url = new Uri((builder.Configuration["urls"] ?? "https://127.0.0.2:8443").Split(';')[0].Replace("*", "127.0.0.1"));
-builder.WebHost.UseUrls(url.ToString());
-var certificate = SelfSignedCertificate(url.Host);
+var urls = (builder.Configuration["urls"] ?? "https://127.0.0.2:8443").Split(';').Select(u => new Uri(u.Replace("*", "127.0.0.1"))).ToList();
+var url = urls[0];
+builder.WebHost.UseUrls(urls.Select(u => u.ToString()).ToArray());
+var certificate = SelfSignedCertificate(urls.Select(u => u.Host));
 builder.WebHost.ConfigureKestrel(k => k.ConfigureHttpsDefaults(h => h.ServerCertificate = certificate));
 builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 
@@ -215,15 +218,18 @@ app.Map("/api/{**path}", async (HttpContext context, string path) =>
 
 app.Run();
 
-static X509Certificate2 SelfSignedCertificate(string host)
+static X509Certificate2 SelfSignedCertificate(IEnumerable<string> hosts)
 {
     using var key = RSA.Create(2048);
     var request = new CertificateRequest("CN=base station stand-in", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
     var names = new SubjectAlternativeNameBuilder();
     names.AddDnsName("localhost");
-    if (IPAddress.TryParse(host, out var address))
+    foreach (var host in hosts)
     {
-        names.AddIpAddress(address);
+        if (IPAddress.TryParse(host, out var address))
+        {
+            names.AddIpAddress(address);
+        }
     }
 
     request.CertificateExtensions.Add(names.Build());

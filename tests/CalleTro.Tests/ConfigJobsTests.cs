@@ -325,6 +325,35 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
         Assert.Equal(ConfigStation.Ip, (await Station(_client, id)).GetProperty("ipAddress").GetString());
     }
 
+    [Fact]
+    public async Task B14_a_device_given_a_new_address_is_followed_there_and_stays_online()
+    {
+        const string newIp = "127.0.0.44";
+        var port = host.Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
+        await using var device = await StandIn.Start("127.0.0.43", port, alsoAt: newIp);
+        var production = (await Data(await _client.PostAsJsonAsync("api/productionmodule/StageProduction", new { name = "Move " + Guid.NewGuid().ToString("N")[..8] }))).GetProperty("id").GetInt32();
+        await Data(await _client.PutAsync($"api/productionmodule/StageProduction/{production}/Online", null));
+        await Data(await _client.PostAsJsonAsync($"{Api}/authenticationstate/claim", new { ipAddress = device.Ip, password = ConfigStation.Password }));
+        var id = (await Data(await _client.PostAsJsonAsync($"{Api}/basestation/{production}/devices", new { ipAddress = device.Ip }))).GetInt32();
+        await Until(async () => (await Station(_client, id)).GetProperty("stateInProduction").GetInt32() == 2);
+        await using var hub = await host.ConnectHub("/api/deviceApiHub");
+        var states = new System.Collections.Concurrent.ConcurrentQueue<int>();
+        hub.On<JsonElement>("DevicePropertyChanged", e =>
+        {
+            if (e.GetProperty("id").GetInt32() == id)
+                states.Enqueue(e.GetProperty("stateInProduction").GetInt32());
+        });
+        var moved = Listen(hub, "DevicePropertyChanged", e => e.GetProperty("id").GetInt32() == id && e.GetProperty("ipAddress").GetString() == newIp);
+
+        await Data(await _client.PutAsJsonAsync($"{Api}/networkadapter/{id}/update", new { autoDiscovery = false, method = "Fixed", address = newIp }));
+
+        await moved.WaitAsync(Wait);
+        await Task.Delay(2000);
+        Assert.DoesNotContain(1, states);
+        var read = await Station(_client, id);
+        Assert.Equal((newIp, 2), (read.GetProperty("ipAddress").GetString(), read.GetProperty("stateInProduction").GetInt32()));
+    }
+
     internal static async Task<JsonElement> Station(HttpClient client, int id) =>
         await Data(await client.GetAsync($"{Api}/basestation/{id}"));
 

@@ -17,13 +17,15 @@ public sealed class StandIn : IAsyncDisposable
     private static readonly TimeSpan StartTimeout = TimeSpan.FromSeconds(30);
     private readonly int _port;
     private readonly string _product;
+    private readonly string? _alsoAt;
     private Process? _process;
 
-    private StandIn(string ip, int port, string? product)
+    private StandIn(string ip, int port, string? product, string? alsoAt)
     {
         Ip = ip;
         _port = port;
         _product = product ?? Product;
+        _alsoAt = alsoAt;
     }
 
     public string Ip { get; }
@@ -32,10 +34,13 @@ public sealed class StandIn : IAsyncDisposable
     public static string Product => (string)typeof(CalleTro.DeviceApiHub.Application.Devices.Commands.SearchDeviceCommandHandler)
         .GetField("BsStandardName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!;
 
-    /// <summary>Starts a base station, or with another product name a device that is none.</summary>
-    public static async Task<StandIn> Start(string ip, int port, string? product = null)
+    /// <summary>
+    /// Starts a base station, or with another product name a device that is none; with alsoAt it
+    /// answers at that address too (where it may be moved).
+    /// </summary>
+    public static async Task<StandIn> Start(string ip, int port, string? product = null, string? alsoAt = null)
     {
-        var standIn = new StandIn(ip, port, product);
+        var standIn = new StandIn(ip, port, product, alsoAt);
         await standIn.Start();
         return standIn;
     }
@@ -52,7 +57,7 @@ public sealed class StandIn : IAsyncDisposable
         };
         start.ArgumentList.Add(dll);
         start.ArgumentList.Add("--urls");
-        start.ArgumentList.Add($"https://{Ip}:{_port}");
+        start.ArgumentList.Add($"https://{Ip}:{_port}" + (_alsoAt == null ? "" : $";https://{_alsoAt}:{_port}"));
         start.ArgumentList.Add("--product");
         start.ArgumentList.Add(_product);
         _process = Process.Start(start)!;

@@ -64,6 +64,7 @@ public class NetworkAdapterSseEventHandler : BaseStationSseEventHandler<NetworkA
 
         await _deviceApiHubRepository.UpdateBaseStation(baseStation);
 
+        _authenticationService.SyncDevicePasswordHolder(oldIpAddress, baseStation.IpAddress);
         var result = await _baseStationSseManager.OpenConnection(baseStation.IpAddress, baseStation.Id);
         if (result.ErrorType != ErrorType.Success)
         {
@@ -71,7 +72,6 @@ public class NetworkAdapterSseEventHandler : BaseStationSseEventHandler<NetworkA
             return;
         }
 
-        _authenticationService.SyncDevicePasswordHolder(oldIpAddress, baseStation.IpAddress);
         await _deviceEventsNotificationSender.NetworkAdapterChanged(baseStation);
     }
 }
