@@ -160,6 +160,14 @@ app.MapPut("/api/audio/interface/{name}", (string name, JsonObject body) =>
     return state.Update($"/api/audio/interface/{name}/status", patch) ? Results.Ok() : Results.NotFound();
 });
 
+// A usage mark holds for its timer (seconds) from its last PUT.
+app.MapPut(Simulation.UsageMarkPath, (JsonObject body) =>
+{
+    state.Update(Simulation.UsageMarkPath, body);
+    _ = simulation.HoldUsageMark();
+    return Results.Ok();
+});
+
 // An RF channel takes only a frequency its RF restrictions allow.
 app.MapPut("/api/rf/channels/{id}", (string id, JsonObject body) =>
 {

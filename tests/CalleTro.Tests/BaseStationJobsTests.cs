@@ -142,16 +142,19 @@ public class BaseStationJobsTests(HostFixture host)
     }
 
     [Fact]
-    public async Task B15_B1_a_device_marked_by_another_instance_is_refused()
+    public async Task B15_B1_a_device_marked_by_another_instance_is_refused_until_the_mark_runs_out()
     {
         await using var device = await StandIn("127.0.0.26");
         await Claim(device.Ip);
-        await DevicePut(device.Ip, "/api/ssc/usagemark", new { usedBy = "other-desk-1234", timer = 300 });
+        await DevicePut(device.Ip, "/api/ssc/usagemark", new { usedBy = "other-desk-1234", timer = 2 });
 
         Assert.True(await UsedByOther(device.Ip));
-        var add = await PostAdd(await Production(), device.Ip);
+        var production = await Production();
+        var add = await PostAdd(production, device.Ip);
         Assert.Equal(HttpStatusCode.BadRequest, add.StatusCode);
         Assert.Equal("api_error_authentication_device_not_free", await Message(add));
+        await Until(async () => !await UsedByOther(device.Ip));
+        Assert.True(await Add(production, device.Ip) > 0);
     }
 
     [Fact]
