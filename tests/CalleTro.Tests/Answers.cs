@@ -1,8 +1,9 @@
 using System.Text.Json;
+using Microsoft.AspNetCore.SignalR.Client;
 
 namespace CalleTro.Tests;
 
-/// <summary>Reads the response result of a job's HTTP call.</summary>
+/// <summary>Reads the response result of a job's HTTP call, and the messages a hub sends.</summary>
 internal static class Answers
 {
     /// <summary>The result's data, once the call is seen to have succeeded.</summary>
@@ -19,4 +20,16 @@ internal static class Answers
     /// <summary>The result body, read as text so that both its data and its message can be read.</summary>
     public static async Task<JsonElement> Body(HttpResponseMessage response) =>
         JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+
+    /// <summary>The first message of this method that matches, from now on.</summary>
+    public static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
+    {
+        var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);
+        hub.On<JsonElement>(method, e =>
+        {
+            if (match(e))
+                received.TrySetResult(e);
+        });
+        return received.Task;
+    }
 }

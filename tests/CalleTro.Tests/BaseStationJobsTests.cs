@@ -267,17 +267,6 @@ public class BaseStationJobsTests(HostFixture host)
 
     private static bool Contains(byte[] bytes, string text) => bytes.AsSpan().IndexOf(Encoding.UTF8.GetBytes(text)) >= 0;
 
-    private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
-    {
-        var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);
-        hub.On<JsonElement>(method, e =>
-        {
-            if (match(e))
-                received.TrySetResult(e);
-        });
-        return received.Task;
-    }
-
     private static async Task Until(Func<Task<bool>> condition)
     {
         var deadline = DateTime.UtcNow + Wait;

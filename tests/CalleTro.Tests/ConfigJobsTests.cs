@@ -393,17 +393,6 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
     private static JsonElement? Terminal(JsonElement station, int uid) =>
         station.GetProperty("mobileTerminals").EnumerateArray().Cast<JsonElement?>().FirstOrDefault(m => m!.Value.GetProperty("uid").GetInt32() == uid);
 
-    private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
-    {
-        var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);
-        hub.On<JsonElement>(method, e =>
-        {
-            if (match(e))
-                received.TrySetResult(e);
-        });
-        return received.Task;
-    }
-
     private static Task<JsonElement> ListenMany(HubConnection hub, string method, Func<JsonElement, bool> match)
     {
         var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);

@@ -163,17 +163,4 @@ public class DeviceJobsTests(HostFixture host)
         Assert.Equal(status, response.StatusCode);
         Assert.Equal(message, (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("message").GetString());
     }
-
-    private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
-    {
-        var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);
-        hub.On<JsonElement>(method, e =>
-        {
-            if (match(e))
-            {
-                received.TrySetResult(e);
-            }
-        });
-        return received.Task;
-    }
 }

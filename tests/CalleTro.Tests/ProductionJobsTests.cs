@@ -296,17 +296,6 @@ public class ProductionJobsTests(HostFixture host)
         .Where(d => d.GetProperty("deviceId").GetInt32() == deviceId).SelectMany(d => d.GetProperty("sortedMobileTerminals").EnumerateArray())
         .OrderBy(t => t.GetProperty("sortingIndex").GetInt32()).Select(t => t.GetProperty("mobileTerminalId").GetInt32()).ToArray();
 
-    private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
-    {
-        var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);
-        hub.On<JsonElement>(method, e =>
-        {
-            if (match(e))
-                received.TrySetResult(e);
-        });
-        return received.Task;
-    }
-
     private string WriteArchive(int archiveId, string name, string content)
     {
         var folder = Path.Combine(host.DataFolder, "Fenlanix CalleTro", "Archive");

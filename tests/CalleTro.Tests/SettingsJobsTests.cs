@@ -4,6 +4,7 @@ using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
+using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
 
@@ -211,16 +212,5 @@ public class SettingsJobsTests(HostFixture host)
     {
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         return (await Json(response)).GetProperty("data");
-    }
-
-    private static Task<JsonElement> Listen(HubConnection hub, string method, Func<JsonElement, bool> match)
-    {
-        var received = new TaskCompletionSource<JsonElement>(TaskCreationOptions.RunContinuationsAsynchronously);
-        hub.On<JsonElement>(method, e =>
-        {
-            if (match(e))
-                received.TrySetResult(e);
-        });
-        return received.Task;
     }
 }
