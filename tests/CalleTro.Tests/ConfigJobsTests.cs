@@ -301,6 +301,10 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
         var scan = await live.WaitAsync(Wait);
         Assert.Equal("Valid", scan.GetProperty("state").GetString());
         Assert.True(scan.GetProperty("processedRfScanData").GetArrayLength() > 0);
+        var carriers = Items(await Device("rf/channels")).Select(c => c.GetProperty("frequency").GetInt32()).ToList();
+        var occupancy = scan.GetProperty("occupancy").EnumerateArray()
+            .ToDictionary(o => o.GetProperty("frequency").GetDouble(), o => o.GetProperty("value").GetDouble());
+        Assert.True(occupancy[carriers[0] * 1000.0] > occupancy[(carriers[0] + carriers[1]) * 500.0] + 30);
         Assert.True((await Data(await _client.PutAsJsonAsync($"{Api}/antennaport/stopRfScan/{id}", new { antennaPortId = 2 }))).GetBoolean());
         Assert.Equal("Off", (await Ports())[2].GetProperty("bindings")[0].GetProperty("binding").GetString());
 
