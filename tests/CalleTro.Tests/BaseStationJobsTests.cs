@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
@@ -9,7 +8,6 @@ using CalleTro.Contracts.Production;
 using CalleTro.Matching.Shared.Events;
 using MassTransit;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using static CalleTro.Tests.Answers;
 
@@ -28,7 +26,7 @@ public class BaseStationJobsTests(HostFixture host)
     private const string StrongPassword = "Str0ng!Passw0rd";
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
     private readonly HttpClient _client = host.Client;
-    private readonly int _devicePort = host.Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
+    private readonly int _devicePort = host.DevicePort;
 
     [Fact]
     public async Task B1_B2_B3_add_list_and_remove_a_base_station()

@@ -1,11 +1,8 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
 using static CalleTro.Tests.Answers;
 
 namespace CalleTro.Tests;
@@ -34,14 +31,8 @@ public sealed class ConfigStation : IAsyncLifetime
                 return _id;
             }
 
-            var port = int.Parse(host.Factory.Services.GetRequiredService<IConfiguration>()["DeviceConnectionSettings:Port"]!);
-            _device = await StandIn.Start(Ip, port);
-            Device = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true })
-            {
-                BaseAddress = new Uri($"https://{Ip}:{port}/api/")
-            };
-            Device.DefaultRequestHeaders.Authorization =
-                new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes($"controlFenlanix:{Password}")));
+            _device = await StandIn.Start(Ip, host.DevicePort);
+            Device = StandIn.DeviceClient(Ip, host.DevicePort, Password);
 
             var production = await host.Client.PostAsJsonAsync("api/productionmodule/StageProduction", new { name = "Config " + Guid.NewGuid().ToString("N")[..8], icon = "mic" });
             var productionId = (await Data(production)).GetProperty("id").GetInt32();
@@ -333,8 +324,7 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
     public async Task B14_a_device_given_a_new_address_is_followed_there_and_stays_online()
     {
         const string newIp = "127.0.0.44";
-        var port = host.Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
-        await using var device = await StandIn.Start("127.0.0.43", port, alsoAt: newIp);
+        await using var device = await StandIn.Start("127.0.0.43", host.DevicePort, alsoAt: newIp);
         var production = (await Data(await _client.PostAsJsonAsync("api/productionmodule/StageProduction", new { name = "Move " + Guid.NewGuid().ToString("N")[..8] }))).GetProperty("id").GetInt32();
         await Data(await _client.PutAsync($"api/productionmodule/StageProduction/{production}/Online", null));
         await Data(await _client.PostAsJsonAsync($"{Api}/authenticationstate/claim", new { ipAddress = device.Ip, password = ConfigStation.Password }));
@@ -381,7 +371,7 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
     private async Task<HttpResponseMessage> Send(HttpMethod method, string uri, object body) =>
         await _client.SendAsync(new HttpRequestMessage(method, uri) { Content = JsonContent.Create(body) });
 
-    private async Task<JsonElement> Device(string path) => await station.Device.GetFromJsonAsync<JsonElement>(path);
+    private async Task<JsonElement> Device(string path) => await station.Device.GetFromJsonAsync<JsonElement>("/api/" + path);
 
     private async Task<List<JsonElement>> Ports() => Items(await Device("rf/antennas"));
 

@@ -1,10 +1,7 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using static CalleTro.Tests.Answers;
 
@@ -22,7 +19,7 @@ public class DeviceJobsTests(HostFixture host)
     private const int Online = 2;
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
     private readonly HttpClient _client = host.Client;
-    private readonly int _port = host.Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
+    private readonly int _port = host.DevicePort;
 
     [Fact]
     public async Task D1_search_finds_a_base_station_and_refuses_the_rest()

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Reflection;
 using System.Text.Json;
@@ -151,7 +150,7 @@ public class FirmwareJobsTests(HostFixture host, FirmwareJobsTests.Device device
     public async Task F4_the_smo_build_check_knows_the_smo_version(string deviceVersion, bool smo)
     {
         await Claim();
-        using var standIn = StandInClient();
+        using var standIn = StandIn.DeviceClient(Device.Ip, host.DevicePort, Password);
         (await standIn.PutAsJsonAsync("/api/firmware/update/state", new { deviceVersion })).EnsureSuccessStatusCode();
         try
         {
@@ -202,17 +201,9 @@ public class FirmwareJobsTests(HostFixture host, FirmwareJobsTests.Device device
     /// <summary>Starts the stand-in at the program's device port and claims it (sets the control password).</summary>
     private async Task Claim()
     {
-        await device.Get(int.Parse(_configuration["DeviceConnectionSettings:Port"]!));
+        await device.Get(host.DevicePort);
         var claim = await _client.PostAsJsonAsync($"{Api}/authenticationstate/claim", new { ipAddress = Device.Ip, password = Password });
         Assert.Equal("DeviceClaimed", await Message(claim));
-    }
-
-    private HttpClient StandInClient()
-    {
-        var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
-        var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{Device.Ip}:{_configuration["DeviceConnectionSettings:Port"]}") };
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes($"controlFenlanix:{Password}")));
-        return client;
     }
 
     private async Task<int> Upload(string name)

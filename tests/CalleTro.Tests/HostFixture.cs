@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace CalleTro.Tests;
 
@@ -27,6 +29,9 @@ public sealed class HostFixture : IDisposable
     public WebApplicationFactory<Program> Factory { get; }
 
     public HttpClient Client { get; }
+
+    /// <summary>The port at which the program reaches its devices, where the stand-ins listen.</summary>
+    public int DevicePort => Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
 
     public async Task<HubConnection> ConnectHub(string path)
     {

@@ -1,7 +1,5 @@
 using System.Collections.Concurrent;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using System.Text;
 using System.Text.Json;
 using CalleTro.Matching.Shared.Events;
 using MassTransit;
@@ -19,7 +17,6 @@ namespace CalleTro.Tests;
 public class MatchingJobsTests(HostFixture host, MatchingJobsTests.MatchingRun run) : IClassFixture<MatchingJobsTests.MatchingRun>
 {
     private const string Api = "api/devicemodule/MatchProduction";
-    private const int DevicePort = 8443;
     private const string Password = "Matching#2024x";
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
     private readonly HttpClient _client = host.Client;
@@ -90,7 +87,7 @@ public class MatchingJobsTests(HostFixture host, MatchingJobsTests.MatchingRun r
     [Fact]
     public async Task M5_skipdevice_then_a_finished_match_in_a_running_production_publishes_DeviceMatchingCompleted()
     {
-        await using var standIn = await StandIn.Start("127.0.11.5", DevicePort);
+        await using var standIn = await StandIn.Start("127.0.11.5", host.DevicePort);
         var production = await CreateProduction(_client);
         var device = await AddDevice(_client, production, standIn.Ip);
         await _client.PutAsync($"api/productionmodule/StageProduction/{production}/Online", null);
@@ -191,21 +188,12 @@ public class MatchingJobsTests(HostFixture host, MatchingJobsTests.MatchingRun r
 
         public Guid Process(string role) => Processes[Devices[role]];
 
-        public HttpClient StandIn(string role)
-        {
-            var client = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true })
-            {
-                BaseAddress = new Uri($"https://{_standIns[role].Ip}:{DevicePort}")
-            };
-            client.DefaultRequestHeaders.Authorization =
-                new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes($"controlFenlanix:{Password}")));
-            return client;
-        }
+        public HttpClient StandIn(string role) => Tests.StandIn.DeviceClient(_standIns[role].Ip, _host.DevicePort, Password);
 
         public async Task InitializeAsync()
         {
             var client = _host.Client;
-            var started = await Task.WhenAll(Roles.Select((role, i) => Tests.StandIn.Start($"127.0.11.{i + 1}", DevicePort)));
+            var started = await Task.WhenAll(Roles.Select((role, i) => Tests.StandIn.Start($"127.0.11.{i + 1}", _host.DevicePort)));
             for (var i = 0; i < Roles.Length; i++)
             {
                 _standIns[Roles[i]] = started[i];

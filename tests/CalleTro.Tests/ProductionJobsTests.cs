@@ -1,7 +1,5 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using System.Text;
 using System.Text.Json;
 using CalleTro.BuildingBlocks.Contracts.Enums;
 using CalleTro.Contracts.BaseStation;
@@ -10,7 +8,6 @@ using CalleTro.Contracts.Production;
 using MassTransit;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using static CalleTro.Tests.Answers;
 
@@ -25,7 +22,7 @@ public class ProductionJobsTests(HostFixture host)
     private const string Api = "api/productionmodule/StageProduction";
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
     private readonly HttpClient _client = host.Client;
-    private readonly int _devicePort = host.Factory.Services.GetRequiredService<IConfiguration>().GetValue<int>("DeviceConnectionSettings:Port");
+    private readonly int _devicePort = host.DevicePort;
 
     [Fact]
     public async Task P3_create_announces_ProductionCreated_and_refuses_a_taken_name()

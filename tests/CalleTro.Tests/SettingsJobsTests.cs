@@ -57,7 +57,7 @@ public class SettingsJobsTests(HostFixture host)
             new { languageCode = language, countryCode = country, timeZoneId = zone, dateFormat = format });
 
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.Equal(message, (await Json(response)).GetProperty("message").GetString());
+        Assert.Equal(message, (await Body(response)).GetProperty("message").GetString());
     }
 
     [Fact]
@@ -78,7 +78,7 @@ public class SettingsJobsTests(HostFixture host)
 
         var refused = await _client.PatchAsJsonAsync($"{Api}/notification", new { doNotDisturb = true, doNotDisturbSelectedValue = "4" });
         Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
-        Assert.Equal("Do not disturb parameter is not valid. Allowed values are 0, 1, 24", (await Json(refused)).GetProperty("message").GetString());
+        Assert.Equal("Do not disturb parameter is not valid. Allowed values are 0, 1, 24", (await Body(refused)).GetProperty("message").GetString());
     }
 
     [Theory]
@@ -198,19 +198,16 @@ public class SettingsJobsTests(HostFixture host)
     {
         var response = await _client.GetAsync(path);
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.Equal("Language is unavailable in the Pro Audio Suite application", (await Json(response)).GetProperty("message").GetString());
+        Assert.Equal("Language is unavailable in the Pro Audio Suite application", (await Body(response)).GetProperty("message").GetString());
     }
 
     /// <summary>Value to name of a list of display items, in the order given.</summary>
     private static Dictionary<string, string> Items(JsonElement items) =>
         items.EnumerateArray().ToDictionary(i => i.GetProperty("value").GetString()!, i => i.GetProperty("name").GetString()!);
 
-    private static async Task<JsonElement> Json(HttpResponseMessage response) =>
-        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
-
     private static async Task<JsonElement> Data(HttpResponseMessage response)
     {
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        return (await Json(response)).GetProperty("data");
+        return (await Body(response)).GetProperty("data");
     }
 }

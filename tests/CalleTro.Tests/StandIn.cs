@@ -135,12 +135,15 @@ public sealed class StandIn : IAsyncDisposable
         }
     }
 
-    /// <summary>The stand-in itself, as the initial user of a device claimed without a password.</summary>
-    public static HttpClient DeviceClient(string ip, int port)
+    /// <summary>
+    /// The stand-in itself, as the initial user of a device claimed without a password, or as the
+    /// control user with the password a claim set.
+    /// </summary>
+    public static HttpClient DeviceClient(string ip, int port, string? password = null)
     {
         var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true };
         var client = new HttpClient(handler) { BaseAddress = new Uri($"https://{ip}:{port}"), Timeout = TimeSpan.FromSeconds(5) };
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("initialFenlanix:fenlanix")));
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(password == null ? "initialFenlanix:fenlanix" : $"controlFenlanix:{password}")));
         return client;
     }
 
