@@ -121,7 +121,7 @@ public class BaseStationDto
         ArgumentNullException.ThrowIfNull(rfChannel, nameof(rfChannel));
 
         var activeAntennas = AntennaPorts
-            .Where(x => x.Bindings[0].Binding.Value == rfChannelId.RfChannelId)
+            .Where(x => x.Bindings.Count != 0 && x.Bindings[0].Binding.Value == rfChannelId.RfChannelId)
             .Select(a => a.Bindings);
         foreach (var antenna in activeAntennas)
         {
@@ -216,12 +216,12 @@ public class BaseStationDto
 
         if (currentAntennaPort?.Bindings != null)
         {
-            if (!currentAntennaPort.Bindings[0].Binding.IsSet && antennaPort.Bindings[0].Binding.IsSet)
+            if (antennaPort.Bindings?.Count > 0 && !currentAntennaPort.Bindings[0].Binding.IsSet && antennaPort.Bindings[0].Binding.IsSet)
             {
                 EnableRfChannel(antennaPort.Bindings[0].Binding.Value);
             }
 
-            if (antennaPort.Bindings[0].Binding.Value == -1)
+            if (antennaPort.Bindings?.Count > 0 && antennaPort.Bindings[0].Binding.Value == -1)
             {
                 DisableRfChannelWhenLastAntennaRemoved(antennaPort, currentAntennaPort);
             }
@@ -483,7 +483,7 @@ public class BaseStationDto
 
         var increment = isStereo ? 2 : 1;
         var availableIndex = 0;
-        while (availableIndex < AudioInputs.Count)
+        while (availableIndex + increment <= AudioInputs.Count)
         {
             var input = AudioInputs[availableIndex];
             if (isStereo)
