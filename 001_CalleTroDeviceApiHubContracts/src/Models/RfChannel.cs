@@ -110,10 +110,10 @@ public record RfChannel
     public bool HasHighFrequencySet() => FrequencyInMHz is >= MinUpperFrequency;
 
     /// <summary>
-    /// Both bounds are exclusive: 1 to 998 give true, while 0, 999 and null give false. So 999
-    /// counts as neither low nor high.
+    /// Both bounds are inclusive: 0 to 999 give true, while null gives false. So every value below
+    /// 1000 counts as low.
     /// </summary>
-    public bool HasLowFrequencySet() => FrequencyInMHz is > MinLowerFrequency and < MaxLowerFrequency;
+    public bool HasLowFrequencySet() => FrequencyInMHz is >= MinLowerFrequency and <= MaxLowerFrequency;
 
     /// <summary>
     /// Enable channel
