@@ -93,7 +93,8 @@ public class RfChannelUpdate
         // throws.
         if (!string.IsNullOrEmpty(rfStateOnStartup))
         {
-            if (!Enum.TryParse(rfStateOnStartup, out RfStateOnStartUp rfStateOnStartupEnum))
+            if (!Enum.TryParse(rfStateOnStartup, out RfStateOnStartUp rfStateOnStartupEnum)
+                || !Enum.IsDefined(typeof(RfStateOnStartUp), rfStateOnStartupEnum))
             {
                 throw new InvalidRfStartUpStateException();
             }
