@@ -64,8 +64,9 @@ public class ServerSentEventFactory : IServerSentEventFactory
         // An open event takes its ResourceUrl from the payload's Path, not from
         // result.ResourceUrl.
         var payload = result.EventData ?? "";
-        var segment =
-            JsonSerializer.Deserialize<OpenMessage>(payload, _jsonOptions)!;
+        var segment = result.EventData == null
+            ? null
+            : JsonSerializer.Deserialize<OpenMessage>(payload, _jsonOptions);
 
         return new OpenServerSentEvent
         {
