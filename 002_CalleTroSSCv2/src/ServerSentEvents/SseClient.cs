@@ -270,16 +270,16 @@ namespace CalleTro.SSCv2.ServerSentEvents
         }
 
         /// <summary>
-        /// Cancels the stream and removes the wake-up hook, then sets Shutdown last. After that the
+        /// Sets Shutdown first, then cancels the stream and removes the wake-up hook. From then on the
         /// setter ignores all changes and Reconnect returns at once.
         /// </summary>
         public void Stop()
         {
             LogDebug("Stopping client {ConnectionName} with IP: {Ip}", Identifier.ConnectionName,
                 Identifier.DeviceIp);
+            CurrentState = SseClientState.Shutdown;
             TokenSource?.Cancel();
             wakeupDetectionSubscription.Disposable = null;
-            CurrentState = SseClientState.Shutdown;
         }
 
         public void Suspend()
@@ -429,12 +429,13 @@ namespace CalleTro.SSCv2.ServerSentEvents
         {
             // TokenSource must already be set by Start or Reconnect.
             ArgumentNullException.ThrowIfNull(TokenSource, nameof(TokenSource));
+            var token = TokenSource.Token;
 
             try
             {
-                var response =
+                using var response =
                     await HttpProxyClient.GetAsync(Identifier.DeviceIp, "/api/ssc/state/subscriptions",
-                        TokenSource.Token);
+                        token);
                 if (response.IsSuccessStatusCode)
                 {
                     await ProcessSubscriptionResponse(response);
@@ -444,9 +445,13 @@ namespace CalleTro.SSCv2.ServerSentEvents
                     await HandleFailedSubscription();
                 }
             }
+            catch (OperationCanceledException e) when (token.IsCancellationRequested)
+            {
+                HandleOperationCanceledException(e);
+            }
             catch (Exception e)
             {
-                // Errors from the request itself, including cancellation, are counted as failed
+                // Other errors from the request itself are counted as failed
                 // subscriptions. Errors from reading the stream are handled inside
                 // ProcessSubscriptionResponse.
                 await HandleSubscriptionException(e);
