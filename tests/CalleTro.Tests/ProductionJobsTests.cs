@@ -145,16 +145,19 @@ public class ProductionJobsTests(HostFixture host)
     }
 
     [Fact]
-    public async Task P7_duplicate_takes_the_next_free_name()
+    public async Task P7_duplicate_takes_the_next_free_name_and_keeps_solo_control()
     {
         var name = NewName();
         var id = Id(await Create(name));
+        await _client.PutAsync($"{Api}/{id}/SetSoloControl", null);
 
         var first = await _client.PostAsync($"{Api}/{id}", null);
         var second = await _client.PostAsync($"{Api}/{id}", null);
 
         Assert.Equal(HttpStatusCode.Created, first.StatusCode);
-        Assert.Equal($"{name} (1)", (await Data(first)).GetProperty("name").GetString());
+        var copy = await Data(first);
+        Assert.Equal($"{name} (1)", copy.GetProperty("name").GetString());
+        Assert.True((await Data(await _client.GetAsync($"{Api}/{Id(copy)}/GetSoloControl"))).GetBoolean());
         Assert.Equal($"{name} (2)", (await Data(second)).GetProperty("name").GetString());
         Assert.Equal(HttpStatusCode.BadRequest, (await _client.PostAsync($"{Api}/99999", null)).StatusCode);
     }

@@ -176,7 +176,7 @@ namespace CalleTro.Production.Shared.Entities
 
         public static StageProduction Duplicate(StageProduction production, string name)
         {
-            return new StageProduction(name, null, production.Icon, DateTime.Now, production.SoloControl) { Modified = production.Modified };
+            return new StageProduction(name, null, production.Icon, DateTime.Now, production.SoloControl) { Modified = production.Modified, SoloControl = production.SoloControl };
         }
     }
 }
