@@ -69,7 +69,7 @@ public class FileService<T>(
     {
         var combinedPath = pathWrapper.Combine(pathConfiguration.GetPath(), folder);
         var file = directoryWrapper.GetFileNameOrEmpty(combinedPath, fileName + ".*");
-        return string.IsNullOrEmpty(fileName)
+        return string.IsNullOrEmpty(fileName) || string.IsNullOrEmpty(file)
             ? Task.FromResult(string.Empty)
             : Task.FromResult(combinedPath + "/" + file);
     }
