@@ -32,7 +32,7 @@ namespace CalleTro.Matching.Activities.PushConfig
             var results = _mobileTerminalComparisonService.Compare(productionBaseStation, deviceMobileTerminals.Data);
             await UnassignNotUsedMobileTerminals(context, productionBaseStation, results);
             await UpdateMobileTerminals(context, productionBaseStation, results);
-            await UpdateDefaultValuesMobileTerminals(productionBaseStation.IpAddress, deviceMobileTerminals.Data);
+            await UpdateDefaultValuesMobileTerminals(context, productionBaseStation.IpAddress, deviceMobileTerminals.Data);
 
             // we need update headphone volume in base station, because it is not part of audio interruption
             await PullHeadphoneVolumeFromMobileTerminals(productionBaseStation, deviceMobileTerminals.Data);
@@ -40,7 +40,7 @@ namespace CalleTro.Matching.Activities.PushConfig
             return Completed(context, string.Empty, productionBaseStation.Id);
         }
 
-        private async Task UpdateDefaultValuesMobileTerminals(string ipAddress, List<MobileTerminalDto> mobileTerminals)
+        private async Task UpdateDefaultValuesMobileTerminals(ExecuteContext<MatchingArguments> context, string ipAddress, List<MobileTerminalDto> mobileTerminals)
         {
             // when we have slot, we need set default values for them
             var mobileTerminalUids = mobileTerminals.Where(mobileTerminal => mobileTerminal.MtUid.HasValue).Select(mobileTerminal => mobileTerminal.MtUid!.Value);
@@ -48,8 +48,14 @@ namespace CalleTro.Matching.Activities.PushConfig
             {
                 var updateRequest = new MobileTerminalUpdate(mtUid);
                 updateRequest.SetDefaultValues();
-                await _matchingResilienceStrategy.PipelineForResponseResult<bool>().ExecuteAsync(async token =>
+                var response = await _matchingResilienceStrategy.PipelineForResponseResult<bool>().ExecuteAsync(async token =>
                     await _deviceCommunicationAdapter.UpdateMobileTerminal(ipAddress, mtUid, updateRequest));
+
+                if (response.ErrorType != ErrorType.None)
+                {
+                    _logger.LogError("Error while setting default values for mobile terminal: {MobileTerminalUid}, Response: {Response}", mtUid, JsonSerializer.Serialize(response));
+                    ThrowError(context, "api_error_matching_cannot_update_mobile_terminal", mtUid);
+                }
             }
         }
 
@@ -143,7 +149,7 @@ namespace CalleTro.Matching.Activities.PushConfig
         {
             productionBaseStation.MobileTerminals.ForEach(mt =>
             {
-                var deviceMt = deviceMobileTerminals.SingleOrDefault(x => x.MtUid == mt.MtUid);
+                var deviceMt = deviceMobileTerminals.SingleOrDefault(x => x.MtUid.HasValue && x.MtUid == mt.MtUid);
                 if (deviceMt != null)
                     mt.HeadphoneVolume = deviceMt.HeadphoneVolume;
             });
