@@ -12,7 +12,7 @@ public static class MatchingStateMachineBehaviorExtensions
         this EventActivityBinder<MatchingState, T> binder, State state, ISscv2Notifier sscv2Notifier)
         where T : class
     {
-        return binder.TransitionTo(state).Then(async context =>
+        return binder.TransitionTo(state).ThenAsync(async context =>
         {
             if (context.Message is MatchingDetails message)
             {
@@ -26,7 +26,7 @@ public static class MatchingStateMachineBehaviorExtensions
     public static EventActivityBinder<MatchingState, MatchingFailedReceived> ProcessErrorMessage(
         this EventActivityBinder<MatchingState, MatchingFailedReceived> binder, ISscv2Notifier sscv2Notifier)
     {
-        return binder.Then(context =>
+        return binder.ThenAsync(async context =>
         {
             foreach (var exInfo in context.Message.ExceptionsInfo)
             {
@@ -40,7 +40,7 @@ public static class MatchingStateMachineBehaviorExtensions
             context.Saga.Message =
                 string.Join(" | ", context.Message.ExceptionsInfo.Select(x => x.Message));
 
-            sscv2Notifier.MatchingStateChangedEvent(new MatchingStateChanged(
+            await sscv2Notifier.MatchingStateChangedEvent(new MatchingStateChanged(
                 context.Message.ProcessId, context.Saga.Status,
                 context.Message.ErrorCode, context.Saga.DeviceId));
         });
@@ -50,7 +50,7 @@ public static class MatchingStateMachineBehaviorExtensions
         this EventActivityBinder<MatchingState, MatchingFailedReceived> binder, ISscv2Notifier sscv2Notifier,
         IProductionContextService productionContextService)
     {
-        return binder.Then(async context =>
+        return binder.ThenAsync(async context =>
         {
             context.Saga.Message = context.Message.ErrorCode;
             await productionContextService.ChangeDeviceState(context.Message.DeviceId,
@@ -63,7 +63,7 @@ public static class MatchingStateMachineBehaviorExtensions
         this EventActivityBinder<MatchingState, SkipDeviceMatchingEvent> binder, ISscv2Notifier sscv2Notifier,
         IProductionContextService productionContextService)
     {
-        return binder.Then(async context =>
+        return binder.ThenAsync(async context =>
         {
             await productionContextService.ChangeDeviceState(context.Message.DeviceId,
                 DeviceStateInProduction.SyncFailed, "api_error_matching_device_skipped_by_user");
