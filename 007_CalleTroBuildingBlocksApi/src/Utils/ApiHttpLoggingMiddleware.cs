@@ -34,13 +34,20 @@ public class ApiHttpLoggingMiddleware
         await using var responseBody = new MemoryStream();
         context.Response.Body = responseBody;
 
-        //Controller
-        await _next(context);
+        try
+        {
+            //Controller
+            await _next(context);
 
-        var responseAsText = await GetResponseAsTextAsync(context.Response);
-        _logger.LogDebug(responseAsText);
+            var responseAsText = await GetResponseAsTextAsync(context.Response);
+            _logger.LogDebug(responseAsText);
 
-        await responseBody.CopyToAsync(originalBodyStream);
+            await responseBody.CopyToAsync(originalBodyStream);
+        }
+        finally
+        {
+            context.Response.Body = originalBodyStream;
+        }
     }
 
     private static async Task<string> GetRequestAsTextAsync(HttpRequest request, List<string> listOfUrlsToFilter)
