@@ -48,12 +48,12 @@ public class ResultMappingTests
     }
 
     [Fact]
-    public async Task Any_other_exception_becomes_500_with_its_message()
+    public async Task Any_other_exception_becomes_500_with_a_general_json_message()
     {
         var context = await Run(_ => throw new InvalidOperationException("boom"));
 
         Assert.Equal(500, context.Response.StatusCode);
-        Assert.Equal("boom", Body(context));
+        Assert.Equal("{\"message\":\"An unexpected error occurred.\"}", Body(context));
     }
 
     private static async Task<DefaultHttpContext> Run(RequestDelegate next)

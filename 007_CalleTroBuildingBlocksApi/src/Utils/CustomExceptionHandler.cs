@@ -49,6 +49,6 @@ public class CustomExceptionHandler
     {
         context.Response.ContentType = "application/json";
         context.Response.StatusCode = (int)statusCode;
-        return context.Response.WriteAsync(exception.Message);
+        return context.Response.WriteAsJsonAsync(new { message = "An unexpected error occurred." });
     }
 }
