@@ -21,13 +21,13 @@ public class DbFileHandler<TOption> : IDbFileHandler where TOption : IDatabaseOp
 
     public IEnumerable<TEntity> LoadLiteDatabase<TEntity>()
     {
-        var liteDb = LoadDatabaseFile();
+        using var liteDb = LoadDatabaseFile();
         return liteDb.GetCollection<TEntity>().FindAll().ToList();
     }
 
     public IEnumerable<LiteDB.BsonDocument> LoadLiteDatabase(string nameOfCollection)
     {
-        var liteDb = LoadDatabaseFile();
+        using var liteDb = LoadDatabaseFile();
         return liteDb.GetCollection(nameOfCollection, LiteDB.BsonAutoId.ObjectId).FindAll().ToList();
     }
 
