@@ -22,11 +22,12 @@ public class TokenHandler : ITokenHandler
         set
         {
             _token = value;
+            Claims = new();
 
             if (!IsTokenNullOrWhiteSpace())
             {
                 var jwtHandler = _handler.ReadJwtToken(_token ?? string.Empty);
-                Claims = jwtHandler.Claims.ToDictionary(x => x.Type);
+                Claims = jwtHandler.Claims.GroupBy(x => x.Type).ToDictionary(g => g.Key, g => g.First());
             }
         }
     }
