@@ -44,7 +44,7 @@ namespace CalleTro.Production.Application.Repositories
         }
 
         /// <inheritdoc />
-        public Task<StageProduction> AddStageProduction(StageProduction stageProduction)
+        public async Task<StageProduction> AddStageProduction(StageProduction stageProduction)
         {
             int counter = 0;
             if (_dataBase.Collection.Count > 0)
@@ -55,8 +55,8 @@ namespace CalleTro.Production.Application.Repositories
             counter++;
             stageProduction.Id = counter;
 
-            _dataBase.UpdateCollection(stageProduction);
-            return Task.FromResult(stageProduction);
+            await _dataBase.UpdateCollection(stageProduction);
+            return stageProduction;
         }
 
         /// <inheritdoc />
