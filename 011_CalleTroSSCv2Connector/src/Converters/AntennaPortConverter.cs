@@ -106,6 +106,6 @@ public class AntennaPortConverter : JsonConverter<AntennaPort>
 
     public override void Write(Utf8JsonWriter writer, AntennaPort value, JsonSerializerOptions options)
     {
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
     }
 }
