@@ -27,6 +27,6 @@ public class AudioInputConverter : JsonConverter<AudioInputDto>
 
     public override void Write(Utf8JsonWriter writer, AudioInputDto value, JsonSerializerOptions options)
     {
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
     }
 }
