@@ -28,6 +28,6 @@ public class AudioLinkConverter : JsonConverter<AudioLinkDto>
 
     public override void Write(Utf8JsonWriter writer, AudioLinkDto value, JsonSerializerOptions options)
     {
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
     }
 }
