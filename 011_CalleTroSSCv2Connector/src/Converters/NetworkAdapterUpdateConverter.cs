@@ -31,5 +31,5 @@ public class NetworkAdapterUpdateConverter : JsonConverter<NetworkAdapterUpdateD
     }
 
     public override void Write(Utf8JsonWriter writer, NetworkAdapterUpdateDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }
