@@ -24,5 +24,5 @@ public class OverallDeviceStateConverter : JsonConverter<OverallDeviceState>
     }
 
     public override void Write(Utf8JsonWriter writer, OverallDeviceState value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }
