@@ -26,5 +26,5 @@ public class PairableDeviceConverter : JsonConverter<PairableDeviceDto>
     }
 
     public override void Write(Utf8JsonWriter writer, PairableDeviceDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }
