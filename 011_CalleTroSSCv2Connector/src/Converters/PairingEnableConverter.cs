@@ -21,5 +21,5 @@ public class PairingEnableConverter : JsonConverter<PairingEnable>
     }
 
     public override void Write(Utf8JsonWriter writer, PairingEnable value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }
