@@ -34,16 +34,19 @@ public class ClientConnectionPool
 
     public bool TerminateClientConnection(string ip, string type)
     {
-        if (!_connections.TryGetValue(ip, out var clientConnections) || clientConnections == null) return false;
+        lock (_lock)
+        {
+            if (!_connections.TryGetValue(ip, out var clientConnections) || clientConnections == null) return false;
 
-        var connection = clientConnections.FirstOrDefault(x => x.Key == type);
-        if (connection.Value == null) return false;
+            var connection = clientConnections.FirstOrDefault(x => x.Key == type);
+            if (connection.Value == null) return false;
 
-        connection.Value.Stop();
-        connection.Value.ClearSubscriptions();
-        clientConnections.Remove(connection.Key);
+            connection.Value.Stop();
+            connection.Value.ClearSubscriptions();
+            clientConnections.Remove(connection.Key);
 
-        return clientConnections.Count != 0 || _connections.TryRemove(ip, out _);
+            return clientConnections.Count != 0 || _connections.TryRemove(ip, out _);
+        }
     }
 
     public ISseClient GetConnection(string ip, string connectionName)
