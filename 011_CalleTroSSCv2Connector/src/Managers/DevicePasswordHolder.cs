@@ -20,6 +20,6 @@ public class DevicePasswordHolder : IDevicePasswordHolder
 
     public void UpdateIP(string oldIp, string newIp)
     {
-        if (Credentials.TryRemove(oldIp, out var value)) Credentials.TryAdd(newIp, value);
+        if (Credentials.TryRemove(oldIp, out var value)) Credentials[newIp] = value;
     }
 }
