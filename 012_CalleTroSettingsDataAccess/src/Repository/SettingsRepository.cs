@@ -52,10 +52,10 @@ public class SettingsRepository : ISettingsRepository
         using var db = new LiteDatabase(_settingsOptions.GetConnectionString());
 
         var col = db.GetCollection<ApplicationSettings>();
-        _ = col.Update(settings);
+        var updated = col.Update(settings);
 
         _ = col.EnsureIndex(x => x.UserIdentity);
 
-        return Task.FromResult<ApplicationSettings?>(settings);
+        return Task.FromResult<ApplicationSettings?>(updated ? settings : null);
     }
 }
