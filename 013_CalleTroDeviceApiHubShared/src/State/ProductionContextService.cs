@@ -42,26 +42,19 @@ public class ProductionContextService : IProductionContextService
         });
     }
 
-    /// <summary>
-    /// Whatever the repository call returns is dropped, and callers receive an already completed
-    /// task.
-    /// </summary>
     public Task ChangeProductionState(int productionId, ProductionState productionState)
     {
-        _productionContextRepository.ChangeProductionState(productionId, productionState);
-        return Task.CompletedTask;
+        return _productionContextRepository.ChangeProductionState(productionId, productionState);
     }
 
     public Task ChangeDeviceToOffline(int baseStationId)
     {
-        _productionContextRepository.ChangeDeviceState(baseStationId, DeviceStateInProduction.Offline);
-        return Task.CompletedTask;
+        return _productionContextRepository.ChangeDeviceState(baseStationId, DeviceStateInProduction.Offline);
     }
 
     public Task ChangeDeviceToOnline(int baseStationId)
     {
-        _productionContextRepository.ChangeDeviceState(baseStationId, DeviceStateInProduction.Online);
-        return Task.CompletedTask;
+        return _productionContextRepository.ChangeDeviceState(baseStationId, DeviceStateInProduction.Online);
     }
 
     public async Task<DeviceStateInProduction> GetDeviceState(int baseStationId)
