@@ -87,8 +87,8 @@ public static class ApplicationRegistry
         services.AddScoped<IAuthenticationStateProcessorService, AuthenticationStateProcessorService>();
         services.RegisterUsageMarkServices(configuration);
 
-        services.AddOptions<AudioLevelPipelineSettings>(AudioLevelPipelineSettings.Section);
-        services.AddOptions<DeviceEventsPipelineSettings>(DeviceEventsPipelineSettings.Section);
+        services.AddOptions<AudioLevelPipelineSettings>().Bind(configuration.GetSection(AudioLevelPipelineSettings.Section));
+        services.AddOptions<DeviceEventsPipelineSettings>().Bind(configuration.GetSection(DeviceEventsPipelineSettings.Section));
 
         services.Configure<FirmwareSettings>(configuration.GetSection(FirmwareSettings.SectionName));
 
