@@ -238,8 +238,9 @@ public class AudioLevelSseEventHandler : SseEventHandler<AudioLevelData>, IAudio
         catch (Exception ex)
         {
             _logger.LogError(ex, "{Source}: Error down sampling audio level data", nameof(AudioLevelSseEventHandler));
-            // On failure, the first reading of the window is sent instead of the average.
-            return list[0];
+            // On failure, the last reading of the window is sent instead of the average, since it
+            // is only ever read during aggregation and so keeps its original values.
+            return list[list.Count - 1];
         }
     }
 
