@@ -46,7 +46,8 @@ public class PowerSupplyStateSseEventHandler : BaseStationSseEventHandler<PowerS
         PowerSupply powerSupply,
         BaseStationDto baseStation)
     {
-        if (IsPsuLost(powerSupply))
+        if ((powerSupply.Psu1 != baseStation.Health.PowerSupply.Psu1 || powerSupply.Psu2 != baseStation.Health.PowerSupply.Psu2)
+            && IsPsuLost(powerSupply))
         {
             await _notificationService.SendPowerSupplyUnitError(baseStation.DeviceName, CancellationToken.None);
         }
