@@ -17,7 +17,7 @@ internal static class DpcLoggerExtensions
 
         var threadId = Environment.CurrentManagedThreadId;
         var threadName = Thread.CurrentThread.Name;
-        var formattedMessage = $"{Tag};{message};{threadId};{threadName}";
+        var formattedMessage = $"{Tag};{message};{threadId};{threadName};{{Dto}}";
 
         logger.LogDebug(formattedMessage, dto.ToString());
     }
