@@ -18,7 +18,7 @@ internal static class Sscv2HubLoggerExtensions
 
         var threadId = Environment.CurrentManagedThreadId;
         var threadName = Thread.CurrentThread.Name;
-        var formattedMessage = $"{Tag} {message};{threadId};{threadName}";
+        var formattedMessage = $"{Tag} {message};{threadId};{threadName};{{Dto}}";
 
         logger.LogDebug(formattedMessage, dto); // << zaloguj string, nie sscv2hubMessage
     }
