@@ -31,8 +31,7 @@ public class ConnectionLostChecker : IConnectionLostChecker
             return true;
         }
 
-        _closedNotificationSent.TryUpdate(baseStationId, true, false);
-        return false;
+        return !_closedNotificationSent.TryUpdate(baseStationId, true, false);
     }
     
     /// <summary>
