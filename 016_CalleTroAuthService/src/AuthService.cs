@@ -22,7 +22,9 @@ public class AuthService : IAuthService
         {
             var client = _httpClientFactory.CreateClient("AuthServer");
 
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token);
+            client.DefaultRequestHeaders.Authorization = token.Contains(' ')
+                ? AuthenticationHeaderValue.Parse(token)
+                : new AuthenticationHeaderValue("Bearer", token);
             var url = _options.Value.Url!;
 
             return await client.GetAsync(url);
