@@ -8,6 +8,7 @@ namespace CalleTro.DeviceApiHub.DataAccess.Repository;
 public class CertificateRepository : ICertificateRepository
 {
     private readonly IDataBase<CalleTro.DeviceApiHub.Contracts.Models.Certificate> _dataBase;
+    private static readonly object _addLock = new object();
 
     public CertificateRepository(IDataBase<CalleTro.DeviceApiHub.Contracts.Models.Certificate> dataBase)
     {
@@ -23,13 +24,16 @@ public class CertificateRepository : ICertificateRepository
     public Task<int> AddCertificate(CalleTro.DeviceApiHub.Contracts.Models.Certificate certificate)
     {
         int id = 0;
-        if (_dataBase.Collection.Count > 0)
+        lock (_addLock)
         {
-            id = _dataBase.Collection.Keys.Max();
+            if (_dataBase.Collection.Count > 0)
+            {
+                id = _dataBase.Collection.Keys.Max();
+            }
+            id++;
+            certificate.Id = id;
+            _dataBase.UpdateCollection(certificate);
         }
-        id++;
-        certificate.Id = id;
-        _dataBase.UpdateCollection(certificate);
         return Task.FromResult(id);
     }
 
