@@ -7,6 +7,7 @@ namespace CalleTro.DeviceApiHub.DataAccess.Repository;
 public class DeviceApiHubRepository : IDeviceApiHubRepository
 {
     private readonly IDataBase<BaseStationDto> _dataBase;
+    private static readonly SemaphoreSlim _addLock = new(1, 1);
 
     public DeviceApiHubRepository(IDataBase<BaseStationDto> dataBase)
     {
@@ -14,23 +15,34 @@ public class DeviceApiHubRepository : IDeviceApiHubRepository
     }
 
 
-    public Task<int> AddBaseStation(BaseStationDto baseStation)
+    public async Task<int> AddBaseStation(BaseStationDto baseStation)
     {
-        int id = 0;
-        if (_dataBase.Collection.Count > 0)
+        await _addLock.WaitAsync();
+        try
         {
-            id = _dataBase.Collection.Keys.Max();
+            int id = 0;
+            if (_dataBase.Collection.Count > 0)
+            {
+                id = _dataBase.Collection.Keys.Max();
+            }
+            id++;
+            baseStation.Id = id;
+            return await _dataBase.UpdateCollection(baseStation) ? id : 0;
         }
-        id++;
-        baseStation.Id = id;
-        _dataBase.UpdateCollection(baseStation);
-        return Task.FromResult(id);
+        finally
+        {
+            _addLock.Release();
+        }
 
     }
 
     public async Task<bool> DeleteBaseStation(int id)
     {
-        return await _dataBase.RemoveFromCollection(_dataBase.Collection[id]);
+        if (!_dataBase.Collection.TryGetValue(id, out BaseStationDto? baseStation))
+        {
+            return false;
+        }
+        return await _dataBase.RemoveFromCollection(baseStation);
     }
 
     public Task<List<BaseStationDto>> GetBaseStations()
