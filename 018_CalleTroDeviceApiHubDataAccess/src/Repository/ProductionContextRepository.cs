@@ -119,14 +119,15 @@ internal class ProductionContextRepository : IProductionContextRepository
         return Task.FromResult(_dataBase.Collection.Values.Any(x => x.ProductionId == productionId && x.ProductionState == ProductionState.Virtual));
     }
 
-    public Task<bool> DeleteProduction(int productionId)
+    public async Task<bool> DeleteProduction(int productionId)
     {
-        foreach (var bs in _dataBase.Collection.Values.Where(x => x.ProductionId == productionId))
+        var result = true;
+        foreach (var bs in _dataBase.Collection.Values.Where(x => x.ProductionId == productionId).ToList())
         {
-            _dataBase.RemoveFromCollection(bs);
+            result &= await _dataBase.RemoveFromCollection(bs);
         }
 
-        return Task.FromResult(true);
+        return result;
     }
 
     private static DeviceStateInProduction GetDeviceState(ProductionState productionState, DeviceStateInProduction deviceStateInProduction)
