@@ -14,6 +14,7 @@ public class UsageMarkService(
     : IUsageMarkService
 {
     private readonly Dictionary<string, Timer> _recurenceTasks = new ();
+    private readonly object _recurenceTasksLock = new ();
     private readonly int _resetIntervalMinValue = 5;
     private readonly int _resetIntervalMaxValue = 3600;
 
@@ -33,30 +34,43 @@ public class UsageMarkService(
         if (usageMarkSettings is null || usageMarkSettings.ResetInterval < _resetIntervalMinValue || usageMarkSettings.ResetInterval > _resetIntervalMaxValue)
             throw new ArgumentException("UsageMarkSettings are incorrect");
         
-        if(_recurenceTasks.ContainsKey(ipAddress))
-            return;
-        
-        logger.LogInformation("Starting UsageMark for {IpAddress}", ipAddress);
-        
-        var timer = new Timer(async _ =>
+        lock (_recurenceTasksLock)
         {
-            logger.LogInformation("Sending UsageMark to {IpAddress}", ipAddress);
-            await deviceCommunicationAdapter.UpdateUsageMark(ipAddress, CreateUsageMarkDto(usageMarkSettings, UsageMarkIdentifier.UsedBy));
-        }, state: null, 
-            dueTime: TimeSpan.Zero, 
-            period: TimeSpan.FromSeconds(usageMarkSettings.ResetInterval - usageMarkSettings.ResetIntervalJitter));
+            if(_recurenceTasks.ContainsKey(ipAddress))
+                return;
+            
+            logger.LogInformation("Starting UsageMark for {IpAddress}", ipAddress);
+            
+            var timer = new Timer(async _ =>
+            {
+                try
+                {
+                    logger.LogInformation("Sending UsageMark to {IpAddress}", ipAddress);
+                    await deviceCommunicationAdapter.UpdateUsageMark(ipAddress, CreateUsageMarkDto(usageMarkSettings, UsageMarkIdentifier.UsedBy));
+                }
+                catch (Exception ex)
+                {
+                    logger.LogError(ex, "Sending UsageMark to {IpAddress} failed", ipAddress);
+                }
+            }, state: null, 
+                dueTime: TimeSpan.Zero, 
+                period: TimeSpan.FromSeconds(usageMarkSettings.ResetInterval - usageMarkSettings.ResetIntervalJitter));
 
-        _recurenceTasks.Add(ipAddress, timer);
+            _recurenceTasks.Add(ipAddress, timer);
+        }
     }
 
     public async Task StopSendingInUseMark(string ipAddress)
     {
         var usageMarkSettings = GetValidatedSettings();
         
-        if (!_recurenceTasks.TryGetValue(ipAddress, out var timer)) return;
+        Timer? timer;
+        lock (_recurenceTasksLock)
+        {
+            if (!_recurenceTasks.Remove(ipAddress, out timer)) return;
+        }
         timer.Change(Timeout.Infinite, Timeout.Infinite);
         await timer.DisposeAsync();
-        _recurenceTasks.Remove(ipAddress);
         await deviceCommunicationAdapter.UpdateUsageMark(ipAddress, CreateUsageMarkDto(usageMarkSettings, UsageMarkIdentifier.Empty));
         logger.LogInformation("Stopped UsageMark for {IpAddress}", ipAddress);
     }
