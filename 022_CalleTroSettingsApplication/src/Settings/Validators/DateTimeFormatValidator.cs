@@ -23,6 +23,6 @@ public class DateTimeFormatValidator : IDateTimeFormatValidator
             return false;
         }
 
-        return possibleFormats.Exists(x => x.Equals(dateTimeFormat, StringComparison.InvariantCultureIgnoreCase));
+        return possibleFormats.Exists(x => x.Equals(dateTimeFormat, StringComparison.Ordinal));
     }
 }
