@@ -41,7 +41,7 @@ public static class NotificationMapper
         {
             foreach (var param in parameters.AdditionalParameters)
             {
-                notificationDocument[Prefix + param.Key] = param.Value.ToString();
+                notificationDocument[Prefix + param.Key] = param.Value?.ToString();
             }
         }
 
