@@ -26,7 +26,7 @@ public class StopRunningProductionsService : BackgroundService
     {
         // A singleton hosted service cannot take scoped services from the root provider, so it
         // creates a scope here.
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
 
         _logger.LogInformation("Started stopping running productions");
         
