@@ -106,6 +106,9 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
         var stranger = await _client.PostAsJsonAsync($"{Api}/mobileterminal/{id}/pair", new { uid = 4711 });
         Assert.Equal((HttpStatusCode.NotFound, "api_error_mobile_terminal_with_uid_not_found"), (stranger.StatusCode, await Message(stranger)));
 
+        var sameLink = await _client.PutAsJsonAsync($"{Api}/mobileterminal/{id}/update/{first}", new { micAudioLink = 1, iemAudioLink = 1 });
+        Assert.Equal((HttpStatusCode.BadRequest, "api_error_mic_audio_link_index_cannot_be_equal_to_iem_audio_link_index"), (sameLink.StatusCode, await Message(sameLink)));
+
         var changed = ListenMany(hub, "MobileTerminalsChanged", e => e.GetProperty("mobileTerminals").EnumerateArray().Any(m => m.GetProperty("name").GetString() == "Lead vocal"));
         await Data(await _client.PutAsJsonAsync($"{Api}/mobileterminal/{id}/update/{first}", new { name = "Lead vocal", rfChannel = 1, headphoneVolume = -10.5 }));
         var updated = Items(await Device("mts/paired/all")).Single(m => Uid(m) == 2001);

@@ -120,7 +120,7 @@ public class UpdateMobileTerminalValidationBehaviour(
                 ("api_error_mic_audio_link_cannot_be_added_to_mobile_terminal_on_different_rf_channel");
             }
 
-            if (request.MobileTerminalUpdate?.RfChannel != null &&
+            if (request.MobileTerminalUpdate != null &&
                 request.MobileTerminalUpdate.MicAudioLink == request.MobileTerminalUpdate.IemAudioLink)
             {
                 return ResponseResult.ValidationError<MobileTerminalDto>
