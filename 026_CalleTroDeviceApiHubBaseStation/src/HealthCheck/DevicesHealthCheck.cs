@@ -58,6 +58,12 @@ public class DevicesHealthCheck : IHealthCheck
             _logger.LogError(ex, ex.Message);
             return new HealthCheckResult(HealthStatus.Unhealthy);
         }
+        finally
+        {
+            foreach (var response in connectionsToCheck.Values)
+                if (response.IsCompletedSuccessfully)
+                    response.Result?.Dispose();
+        }
     }
 
     private async Task<HealthStatus> CheckDeviceConnection(
