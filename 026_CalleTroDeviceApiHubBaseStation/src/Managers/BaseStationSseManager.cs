@@ -98,9 +98,9 @@ public sealed class BaseStationSseManager : IBaseStationSseManager, IDisposable
     private async Task AddScanSubscriptions(string ip)
     {
         var ports = await _deviceCommunicationAdapter.GetAntennaPorts(ip);
-        if (ports.ErrorType == ErrorType.None)
+        if (ports.ErrorType == ErrorType.None && ports.Data != null)
         {
-            ports.Data?.ForEach(async port =>
+            foreach (var port in ports.Data)
             {
                 if (port.Bindings[0].Binding.IsScanning)
                 {
@@ -111,7 +111,7 @@ public sealed class BaseStationSseManager : IBaseStationSseManager, IDisposable
                         LogConnectionError(_rfScanHelpers.GetConnectionName(port.Id.ValueString));
                     }
                 }
-            });
+            }
         }
     }
 
