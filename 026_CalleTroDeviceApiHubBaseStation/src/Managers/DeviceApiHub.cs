@@ -50,13 +50,15 @@ public class DeviceApiHub : IDeviceApiHub
 
         var connections = await Task.WhenAll(connectionTasks);
 
-        foreach (var connectionResult in connections)
+        for (var i = 0; i < connections.Length; i++)
         {
+            var connectionResult = connections[i];
             if (connectionResult.ErrorType != BuildingBlocks.Contracts.Enums.ErrorType.None)
             {
+                var failedDevice = baseStationDtos.ElementAt(i);
                 _logger.LogError(
-                    "Cannot establish connection with device {Data}. Reason: {Message}",
-                    connectionResult.Data, connectionResult.Message);
+                    "Cannot establish connection with device {Data}/{Ip}. Reason: {Message}",
+                    failedDevice.Id, failedDevice.IpAddress, connectionResult.Message);
             }
         }
 
