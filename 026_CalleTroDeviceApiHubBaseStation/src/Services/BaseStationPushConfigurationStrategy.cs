@@ -227,7 +227,7 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
             return true;
 
         var isUnresolvedError = false;
-        foreach (var mt in mobileTerminals)
+        foreach (var mt in mobileTerminals.Where(m => m.MtUid is not null))
         {
             var deleteMobileTerminal =
                 await _deviceCommunicationAdapter.DeleteMobileTerminal(ipAddress, mt.MtUid!.Value);
@@ -305,6 +305,9 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
     private async Task<bool> DeleteAllAudioLinks(string ipAddress)
     {
         var antennaPortResult = await _deviceCommunicationAdapter.GetAudioLinks(ipAddress);
+
+        if (antennaPortResult.ErrorType != ErrorType.None)
+            return false;
 
         if (antennaPortResult.Data is null || antennaPortResult.Data.Count == 0)
             return true;
