@@ -115,7 +115,7 @@ public class MobileTerminalService : DeviceBaseCreator, IMobileTerminalService
                     .ApiErrorIemGroupingNoGroupableMobileTerminals);
             }
 
-            var sourceAudioLink = mtWithKnownAudioLink[0].IemAudiolinkId;
+            var sourceAudioLink = mtWithKnownAudioLink.Find(x => x.IemAudiolinkId != -1)?.IemAudiolinkId ?? -1;
 
             var audioLinkToBeRemoved = baseStationDto.MobileTerminals.Where(x =>
                     x.IemAudiolinkId == sourceAudioLink)
