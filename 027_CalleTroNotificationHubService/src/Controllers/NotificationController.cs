@@ -68,14 +68,14 @@ public class NotificationController : ControllerBase
                     await _hubDispatcher.SendError(parameters);
                     break;
                 default:
-                    throw new ArgumentException("unknown severity level");
+                    return BadRequest("unknown severity level");
             }
 
             return Ok();
         }
-        catch (Exception e)
+        catch (Exception)
         {
-            return StatusCode(StatusCodes.Status500InternalServerError, e);
+            return StatusCode(StatusCodes.Status500InternalServerError);
         }
     }
 }
