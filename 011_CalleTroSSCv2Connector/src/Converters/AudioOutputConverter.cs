@@ -41,5 +41,5 @@ public class AudioOutputConverter : JsonConverter<AudioOutputDto>
     }
 
     public override void Write(Utf8JsonWriter writer, AudioOutputDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

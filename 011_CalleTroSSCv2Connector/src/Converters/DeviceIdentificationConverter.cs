@@ -17,5 +17,5 @@ public class DeviceIdentificationConverter : JsonConverter<DeviceIdentification>
     }
 
     public override void Write(Utf8JsonWriter writer, DeviceIdentification value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

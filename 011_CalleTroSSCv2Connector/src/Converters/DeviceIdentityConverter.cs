@@ -18,5 +18,5 @@ public class DeviceIdentityConverter : JsonConverter<DeviceIdentity>
     }
 
     public override void Write(Utf8JsonWriter writer, DeviceIdentity value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

@@ -23,5 +23,5 @@ public class DeviceSiteConverter : JsonConverter<DeviceSiteDto>
     }
 
     public override void Write(Utf8JsonWriter writer, DeviceSiteDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

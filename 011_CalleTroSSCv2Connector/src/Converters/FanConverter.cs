@@ -19,5 +19,5 @@ public class FanConverter : JsonConverter<Fan>
     }
 
     public override void Write(Utf8JsonWriter writer, Fan value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

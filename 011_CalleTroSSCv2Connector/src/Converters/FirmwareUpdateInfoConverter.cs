@@ -25,5 +25,5 @@ public class FirmwareUpdateInfoConverter : JsonConverter<FirmwareInfo>
     }
 
     public override void Write(Utf8JsonWriter writer, FirmwareInfo value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

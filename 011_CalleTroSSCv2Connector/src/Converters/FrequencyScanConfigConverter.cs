@@ -23,5 +23,5 @@ public class FrequencyScanConfigConverter : JsonConverter<FrequencyScanConfig>
     }
 
     public override void Write(Utf8JsonWriter writer, FrequencyScanConfig value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

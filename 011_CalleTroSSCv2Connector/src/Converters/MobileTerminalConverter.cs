@@ -31,5 +31,5 @@ public class MobileTerminalConverter : JsonConverter<MobileTerminalDto>
     }
 
     public override void Write(Utf8JsonWriter writer, MobileTerminalDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

@@ -19,5 +19,5 @@ public class MtFirmwareUpdateConverter : JsonConverter<MobileTerminalFirmwareUpd
     }
 
     public override void Write(Utf8JsonWriter writer, MobileTerminalFirmwareUpdate value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

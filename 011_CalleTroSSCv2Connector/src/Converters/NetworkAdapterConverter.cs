@@ -31,5 +31,5 @@ public class NetworkAdapterConverter : JsonConverter<NetworkAdapterDto>
     }
 
     public override void Write(Utf8JsonWriter writer, NetworkAdapterDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

@@ -23,5 +23,5 @@ public class PendingActionConverter : JsonConverter<PendingActionDto>
     }
 
     public override void Write(Utf8JsonWriter writer, PendingActionDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

@@ -23,7 +23,7 @@ public class PowerSupplyConverter : JsonConverter<PowerSupply>
     }
 
     public override void Write(Utf8JsonWriter writer, PowerSupply value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 
     private static PowerSupplyState? EnumTryParse(string value)
     {

@@ -42,5 +42,5 @@ public class RfChannelConverter : JsonConverter<RfChannel>
     }
 
     public override void Write(Utf8JsonWriter writer, RfChannel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

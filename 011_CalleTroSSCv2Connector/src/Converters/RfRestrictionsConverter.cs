@@ -32,5 +32,5 @@ public class
     }
 
     public override void Write(Utf8JsonWriter writer, RfRestrictionsDto value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

@@ -27,5 +27,5 @@ public class RfScanConfigConverter : JsonConverter<RfScanConfigDto>
     }
 
     public override void Write(Utf8JsonWriter writer, RfScanConfigDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

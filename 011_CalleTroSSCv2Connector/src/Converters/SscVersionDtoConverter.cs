@@ -22,5 +22,5 @@ public class SscVersionDtoConverter : JsonConverter<SscVersionDto>
     }
 
     public override void Write(Utf8JsonWriter writer, SscVersionDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }

@@ -19,7 +19,7 @@ public class TemperatureConverter : JsonConverter<Temperature>
     }
 
     public override void Write(Utf8JsonWriter writer, Temperature value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 
     private static TemperatureState? EnumTryParse(string value)
     {

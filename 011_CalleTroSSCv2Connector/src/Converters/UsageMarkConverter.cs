@@ -24,5 +24,5 @@ public class UsageMarkConverter : JsonConverter<UsageMarkDto>
     }
 
     public override void Write(Utf8JsonWriter writer, UsageMarkDto value, JsonSerializerOptions options) =>
-        JsonSerializer.Serialize(writer, value, options);
+        JsonSerializer.Serialize(writer, value, Connector.DefaultJsonSettings.JsonSerializerSettings);
 }
