@@ -89,7 +89,7 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
             rfChannelDto.DisableRfChannel();
             await _deviceApiHubRepository.UpdateBaseStation(baseStationDto);
             
-            foreach (var ap in baseStationDto.AntennaPorts.Where(x=>x.Bindings[0].Binding!.Value == rfChannelId.RfChannelId))
+            foreach (var ap in baseStationDto.AntennaPorts.Where(x=>x.Bindings.Count != 0 && x.Bindings[0].Binding!.Value == rfChannelId.RfChannelId))
             {
                 var resultResetBinding = await _antennaPortService.ResetBinding(baseStationId, ap.Id);
                 if (resultResetBinding.ErrorType != ErrorType.None)
