@@ -199,8 +199,7 @@ public class AudioInterfaceClockStatusDto
     /// </summary>
     public AudioInterfaceClockStatusDto(AudioInterfaceClockStatus clockStatus)
     {
-        var parsedState = Enum.TryParse(clockStatus.Status, out AudioInterfaceState state) ? state : AudioInterfaceState.Unavailable;
-        State = parsedState;
+        State = Enum.TryParse(clockStatus.Status, out AudioInterfaceState state) ? state : AudioInterfaceState.Unavailable;
         // A missing source sample rate is stored as 0.
         SampleRate = clockStatus.SampleRate ?? 0;    
         SampleRateSupported = clockStatus.SampleRateSupported;

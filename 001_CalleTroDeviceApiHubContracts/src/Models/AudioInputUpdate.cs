@@ -36,8 +36,7 @@ public sealed partial class AudioInputUpdate
 
         if (name != null)
         {
-            var regex = Pattern();
-            if (!regex.IsMatch(name))
+            if (!Pattern().IsMatch(name))
             {
                 throw new InvalidAudioChannelNameException();
             }

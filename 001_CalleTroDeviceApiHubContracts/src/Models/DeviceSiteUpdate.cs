@@ -16,8 +16,7 @@ public partial class DeviceSiteUpdate
             throw new DeviceNameException();
         }
 
-        var regex = Pattern();
-        if (!regex.IsMatch(name))
+        if (!Pattern().IsMatch(name))
         {
             throw new InvalidDeviceNameException();
         }

@@ -13,11 +13,9 @@ public class Temperature
 
     public TemperatureDto MapToDto()
     {
-        TemperatureDto temperatureDto = new()
+        return new TemperatureDto
         {
             State = State?.ToString()
         };
-
-        return temperatureDto;
     }
 }

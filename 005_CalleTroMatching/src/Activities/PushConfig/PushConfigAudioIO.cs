@@ -77,8 +77,7 @@ public class PushConfigAudioIO : MatchingActivityBase<MatchingArguments, Matchin
 
         var iemAudioLinkId = inputResult.Action == AudioInterruptionActionType.Remove ? -1 : productionAudioInput.IemAudioLink;
 
-        var audioInputUpdate = new AudioInputUpdate(iemAudioLinkId , channelSource, productionAudioInput.Name, productionAudioInput.Index);
-        return audioInputUpdate;
+        return new AudioInputUpdate(iemAudioLinkId , channelSource, productionAudioInput.Name, productionAudioInput.Index);
     }
 
     private static bool ShouldSendInputUpdate(BaseStationDto productionBaseStation, AudioInputUpdate audioInputUpdate)
@@ -117,12 +116,12 @@ public class PushConfigAudioIO : MatchingActivityBase<MatchingArguments, Matchin
             var productionAudioOutput =
                 productionBaseStation.AudioOutputs.Single(x => x.Index == audioIndex);
 
-            var audioInputUpdate = new AudioOutputUpdate(productionAudioOutput.MicAudioLink, productionAudioOutput.CommandModeAudioNetwork?.ValueString,
+            var audioOutputUpdate = new AudioOutputUpdate(productionAudioOutput.MicAudioLink, productionAudioOutput.CommandModeAudioNetwork?.ValueString,
                                     productionAudioOutput.CommandModeMadi1?.ValueString, productionAudioOutput.CommandModeMadi2?.ValueString,
                                     productionAudioOutput.Index);
 
             var updateOutputResult = await this._matchingResilienceStrategy.PipelineForResponseResult<bool>().ExecuteAsync(async token =>
-                        await this._deviceCommunicationAdapter.UpdateAudioOutput(productionBaseStation.IpAddress, productionAudioOutput.Index, audioInputUpdate));
+                        await this._deviceCommunicationAdapter.UpdateAudioOutput(productionBaseStation.IpAddress, productionAudioOutput.Index, audioOutputUpdate));
 
             if (updateOutputResult.ErrorType != ErrorType.None)
             {
