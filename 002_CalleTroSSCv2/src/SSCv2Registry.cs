@@ -42,11 +42,11 @@ public static class SSCv2Registry
                 return new HttpClientHandler
                 {
                     ClientCertificateOptions = ClientCertificateOption.Manual,
-                    ServerCertificateCustomValidationCallback = (httpRequestMessage, cert, cetChain, policyErrors) =>
+                    ServerCertificateCustomValidationCallback = (httpRequestMessage, cert, chain, policyErrors) =>
                     {
-                        var certVal = sp.GetRequiredService<ICertificateValidator>();
+                        var certificateValidator = sp.GetRequiredService<ICertificateValidator>();
                         var host = httpRequestMessage.RequestUri?.Host;
-                        return certVal.Validate(cert, host);
+                        return certificateValidator.Validate(cert, host);
                     },
                     UseProxy = false
                 };

@@ -21,10 +21,10 @@ public class DeviceMatchingService: CalleTro.Matching.Contracts.Interfaces.IDevi
         _deviceApiHubRepository = deviceApiHubRepository;
     }
 
-    public async Task<ResponseResult<List<MatchingStateResponse>>> GetMatchingStatus(List<Guid> processesUids)
+    public async Task<ResponseResult<List<MatchingStateResponse>>> GetMatchingStatus(List<Guid> startedProcesses)
     {
         List<MatchingStateResponse> responseData = new List<MatchingStateResponse>();
-        foreach (var processUid in processesUids)
+        foreach (var processUid in startedProcesses)
         {
             var response = await _matchingStatusClient.GetResponse<MatchingState>(new GetMatchingStatusReceived()
             {
@@ -42,7 +42,7 @@ public class DeviceMatchingService: CalleTro.Matching.Contracts.Interfaces.IDevi
 
     public async Task<ResponseResult<List<StartDeviceMatchingResponse>>> StartDeviceMatchingAsync(int productionId, List<int> deviceIds)
     {
-        List<StartDeviceMatchingResponse> processesUids = new();
+        List<StartDeviceMatchingResponse> startedProcesses = new();
         var ids = deviceIds?.Count > 0
             ? deviceIds
             : (await _deviceApiHubRepository.GetBaseStationsByProductionId(productionId)).Select(x => x.Id);
@@ -58,10 +58,10 @@ public class DeviceMatchingService: CalleTro.Matching.Contracts.Interfaces.IDevi
             };
 
             await _publishEndpoint.Publish(hardwareValidationEvent);
-            processesUids.Add(new StartDeviceMatchingResponse(deviceId, processUid, productionId));
+            startedProcesses.Add(new StartDeviceMatchingResponse(deviceId, processUid, productionId));
         }
 
-        return ResponseResult.Ok(processesUids, "Matching process started");
+        return ResponseResult.Ok(startedProcesses, "Matching process started");
     }
 
     public async Task<ResponseResult<bool>> PushConfiguration(int deviceId, Guid processUid, int productionId)

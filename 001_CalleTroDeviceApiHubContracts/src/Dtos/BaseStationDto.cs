@@ -93,8 +93,8 @@ public class BaseStationDto
     {
         return
         [
-            new RfChannel(0),
-            new RfChannel(1)
+            new RfChannel(RfChannelIdentifier.RfChannel0),
+            new RfChannel(RfChannelIdentifier.RfChannel1)
         ];
     }
 
@@ -120,14 +120,14 @@ public class BaseStationDto
         var rfChannel = RfChannels.Find(rf => rf.Id.RfChannelId == rfChannelId.RfChannelId);
         ArgumentNullException.ThrowIfNull(rfChannel, nameof(rfChannel));
 
-        var activeAntennas = AntennaPorts
+        var boundAntennaBindings = AntennaPorts
             .Where(x => x.Bindings.Count != 0 && x.Bindings[0].Binding.Value == rfChannelId.RfChannelId)
             .Select(a => a.Bindings);
-        foreach (var antenna in activeAntennas)
+        foreach (var bindings in boundAntennaBindings)
         {
-            if (antenna.Count != 0)
+            if (bindings.Count != 0)
             {
-                antenna[0].Binding.Unbind();
+                bindings[0].Binding.Unbind();
             }
         }
 
@@ -178,11 +178,11 @@ public class BaseStationDto
 
     public int GetMaxCapacity()
     {
-        var ch0 = IsChannelActive(new RfChannelIdentifier(0));
-        var ch1 = IsChannelActive(new RfChannelIdentifier(1));
+        var isChannel0Active = IsChannelActive(new RfChannelIdentifier(RfChannelIdentifier.RfChannel0));
+        var isChannel1Active = IsChannelActive(new RfChannelIdentifier(RfChannelIdentifier.RfChannel1));
 
-        if (ch0 && ch1) return 256;
-        if (ch0 || ch1) return 128;
+        if (isChannel0Active && isChannel1Active) return 256;
+        if (isChannel0Active || isChannel1Active) return 128;
         return 0;
     }
 
@@ -299,7 +299,7 @@ public class BaseStationDto
         }
 
         var activeRfChannel = antennaRfChannelIdentifiers[0];
-        var unusedRfChannel = activeRfChannel.RfChannelId == 0 ? 1 : 0;
+        var unusedRfChannel = activeRfChannel.RfChannelId == RfChannelIdentifier.RfChannel0 ? RfChannelIdentifier.RfChannel1 : RfChannelIdentifier.RfChannel0;
         DisableRfChannel(unusedRfChannel);
     }
 
@@ -393,7 +393,7 @@ public class BaseStationDto
             var newMt = new MobileTerminalDto
             {
                 // Initialize new mobile terminal
-                // #326 in unknown MT's we generate a new ID
+                // An unknown MT gets a newly generated ID
                 MobileTerminalId = GenerateMobileTerminalId(),
                 MtUid = uid
             };
@@ -402,7 +402,7 @@ public class BaseStationDto
         }
     }
 
-    public (MobileTerminalDto MbtDto, OperationType OperationType) AddOrUpdateMt(MobileTerminalDto dto)
+    public (MobileTerminalDto MobileTerminal, OperationType OperationType) AddOrUpdateMt(MobileTerminalDto dto)
     {
         lock (_terminalsLock)
         {
@@ -425,7 +425,7 @@ public class BaseStationDto
     }
 
     // Must be run under lock
-    public (MobileTerminalDto MbtDto, OperationType OperationType) RemoveMobileTerminal(int uid)
+    public (MobileTerminalDto MobileTerminal, OperationType OperationType) RemoveMobileTerminal(int uid)
     {
         var mobileTerminal = MobileTerminals.SingleOrDefault(mt => mt.MtUid == uid);
         if (mobileTerminal != null)

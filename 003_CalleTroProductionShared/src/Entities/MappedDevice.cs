@@ -17,13 +17,13 @@ namespace CalleTro.Production.Shared.Entities
             SortedMobileTerminals = sortedMobileTerminals;
         }
         public MappedDevice(
-            int deviceIdId, 
+            int deviceId, 
             DeviceModel deviceModel, 
             int? mobileTerminalId
             , IEnumerable<MappedDevice>? allDevices = null
             )
         {
-            DeviceId = deviceIdId;
+            DeviceId = deviceId;
             DeviceModel = deviceModel;
             if (mobileTerminalId.HasValue)
             {
@@ -42,7 +42,7 @@ namespace CalleTro.Production.Shared.Entities
 
         public MappedDevice AddMobileTerminal(int mobileTerminalId)
         {
-            var contains = SortedMobileTerminals.Exists(device => device.MobileTerminalId == mobileTerminalId);
+            var contains = SortedMobileTerminals.Exists(sortedMobileTerminal => sortedMobileTerminal.MobileTerminalId == mobileTerminalId);
             if (!contains)
             {
                 int maxIndex = SortedMobileTerminals.DefaultIfEmpty().Max(s => s?.SortingIndex ?? -1);
@@ -56,12 +56,12 @@ namespace CalleTro.Production.Shared.Entities
         }
         public MappedDevice RemoveMobileTerminal(int mobileTerminalId)
         {
-            if (SortedMobileTerminals.Exists(device => device.MobileTerminalId == mobileTerminalId))
+            if (SortedMobileTerminals.Exists(sortedMobileTerminal => sortedMobileTerminal.MobileTerminalId == mobileTerminalId))
             {
-                var device = SortedMobileTerminals.FirstOrDefault(s => s.MobileTerminalId == mobileTerminalId);
-				if (device != null)
+                var sortedMobileTerminal = SortedMobileTerminals.FirstOrDefault(s => s.MobileTerminalId == mobileTerminalId);
+				if (sortedMobileTerminal != null)
 				{
-                    SortedMobileTerminals.Remove(device);
+                    SortedMobileTerminals.Remove(sortedMobileTerminal);
 				}
             }
             return this;

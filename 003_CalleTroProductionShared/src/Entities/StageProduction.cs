@@ -96,8 +96,8 @@ namespace CalleTro.Production.Shared.Entities
             if (device == null)
             {
                 device = new MappedDevice(deviceId, deviceModel, mobileTerminalId, GetMappedDevices());
-                var grid = new List<MappedDevice>(GetMappedDevices()) { device };
-                SetMappedDevices(grid);
+                var updatedDevices = new List<MappedDevice>(GetMappedDevices()) { device };
+                SetMappedDevices(updatedDevices);
             }
             else if (mobileTerminalId.HasValue)
             {
@@ -115,10 +115,10 @@ namespace CalleTro.Production.Shared.Entities
 
             if (device == null)
             {
-                var sortedDevices = mobileTerminalIds.Select((id, index) => new SortedMobileTerminal() { SortingIndex = _maxSortingIndex + 1 + index, MobileTerminalId = id }).ToList();
-                device = new MappedDevice(deviceId, deviceModel, sortedDevices);
-                var grid = new List<MappedDevice>(GetMappedDevices()) { device };
-                SetMappedDevices(grid);
+                var sortedMobileTerminals = mobileTerminalIds.Select((id, index) => new SortedMobileTerminal() { SortingIndex = _maxSortingIndex + 1 + index, MobileTerminalId = id }).ToList();
+                device = new MappedDevice(deviceId, deviceModel, sortedMobileTerminals);
+                var updatedDevices = new List<MappedDevice>(GetMappedDevices()) { device };
+                SetMappedDevices(updatedDevices);
             }
             else
             {
@@ -151,7 +151,7 @@ namespace CalleTro.Production.Shared.Entities
             SetMappedDevices(updatedDevices);
         }
 
-        public void RemoveMobileTerminals(int deviceId, List<int> mobileTerminalIndexes)
+        public void RemoveMobileTerminals(int deviceId, List<int> mobileTerminalIds)
         {
             var device = GetDevice(deviceId);
 
@@ -160,9 +160,9 @@ namespace CalleTro.Production.Shared.Entities
                 return;
             }
 
-            foreach (var index in mobileTerminalIndexes)
+            foreach (var mobileTerminalId in mobileTerminalIds)
             {
-                device = device.RemoveMobileTerminal(index);
+                device = device.RemoveMobileTerminal(mobileTerminalId);
             }
             var updatedDevices = new List<MappedDevice>(GetMappedDevices().Where(x => x.DeviceId != deviceId)) { device };
             SetMappedDevices(updatedDevices);

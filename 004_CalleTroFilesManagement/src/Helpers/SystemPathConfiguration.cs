@@ -11,14 +11,14 @@ public class SystemPathConfiguration(IDirectoryWrapper directoryWrapper, IPathWr
     /// <inheritdoc />
     public string GetPath()
     {
-        var sysDrive = pathWrapper.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FolderName);
+        var folderPath = pathWrapper.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FolderName);
 
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
         {
-            sysDrive = pathWrapper.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), FolderName);
+            folderPath = pathWrapper.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), FolderName);
         }
 
-        directoryWrapper.CreateDirectoryIfNotExists(sysDrive);
-        return sysDrive;
+        directoryWrapper.CreateDirectoryIfNotExists(folderPath);
+        return folderPath;
     }
 }

@@ -24,5 +24,5 @@ public interface IDirectoryWrapper
     /// </summary>
     /// <param name="pathToDirectory">The path to the directory which should be checked.</param>
     /// <returns>True if the directory exists, otherwise false.</returns>
-    bool IsDirectoryExits(string pathToDirectory);
+    bool IsDirectoryExists(string pathToDirectory);
 }

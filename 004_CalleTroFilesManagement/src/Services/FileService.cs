@@ -86,6 +86,6 @@ public class FileService<T>(
     public Task<bool> IsDirectoryExists(string folderName)
     {
         var combinedPath = pathWrapper.Combine(pathConfiguration.GetPath(), folderName);
-        return Task.FromResult(directoryWrapper.IsDirectoryExits(combinedPath));
+        return Task.FromResult(directoryWrapper.IsDirectoryExists(combinedPath));
     }
 }

@@ -23,5 +23,5 @@ public class DirectoryWrapper(IFileSystem fileSystem) : IDirectoryWrapper
     }
 
     /// <inheritdoc />
-    public bool IsDirectoryExits(string pathToDirectory) => fileSystem.Directory.Exists(pathToDirectory);
+    public bool IsDirectoryExists(string pathToDirectory) => fileSystem.Directory.Exists(pathToDirectory);
 }

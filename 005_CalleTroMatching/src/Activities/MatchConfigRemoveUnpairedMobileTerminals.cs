@@ -21,13 +21,13 @@ public class MatchConfigRemoveUnpairedMobileTerminals : MatchingActivityBase<Mat
     private IMatchingResilienceStrategy _resilienceStrategy;
 
     public MatchConfigRemoveUnpairedMobileTerminals(IDeviceCommunicationAdapter deviceCommunicationAdapter, IDeviceApiHubRepository deviceApiHubRepository,
-        IMobileTerminalComparisonService mobileTerminalComparisonService, IDeviceEventsNotificationSender deviceEventsNotificationSender, IBus _busPublisher, 
+        IMobileTerminalComparisonService mobileTerminalComparisonService, IDeviceEventsNotificationSender deviceEventsNotificationSender, IBus busPublisher, 
         IMatchingResilienceStrategy matchingResilienceStrategy, ILogger<MatchConfigRemoveUnpairedMobileTerminals> logger) 
         : base(deviceCommunicationAdapter, deviceApiHubRepository, logger)
     {
         _mobileTerminalComparisonService = mobileTerminalComparisonService;
         _deviceEventsNotificationSender = deviceEventsNotificationSender;
-        this._busPublisher = _busPublisher;
+        _busPublisher = busPublisher;
         _resilienceStrategy = matchingResilienceStrategy;
     }
 

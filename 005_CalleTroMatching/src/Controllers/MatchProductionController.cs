@@ -56,8 +56,8 @@ public class MatchProductionController : BaseController
     {
         // The body's device id list is passed unchanged, so an empty or duplicated list is
         // handled, or rejected, by whatever handles the command.
-        var command = await _mediator.Send(new MatchDevicesToProductionCommand(id, deviceIds));
-        return OkOrError(command);
+        var result = await _mediator.Send(new MatchDevicesToProductionCommand(id, deviceIds));
+        return OkOrError(result);
     }
 
     [HttpPut("action")]
@@ -69,9 +69,9 @@ public class MatchProductionController : BaseController
     {
         // Only the device id, process uid, production id and action type are copied from the
         // request into the command.
-        var command = await _mediator
+        var result = await _mediator
             .Send(new MatchingActionCommand(request.DeviceId, request.ProcessUid, request.ProductionId, request.ActionType));
-        return OkOrError(command);
+        return OkOrError(result);
     }
 
     [HttpPost("status")]
@@ -83,9 +83,9 @@ public class MatchProductionController : BaseController
     {
         // The process ids arrive in the request body rather than the URL, and the whole list goes
         // into one command, so one call returns statuses for many processes.
-        var command = await _mediator
+        var result = await _mediator
             .Send(new GetMatchingStatusCommand(processUid));
-        return OkOrError(command);
+        return OkOrError(result);
     }
 
     /// <summary>
@@ -115,7 +115,7 @@ public class MatchProductionController : BaseController
     {
         // Every skipped device is marked sync failed with this same fixed error key, whatever the
         // actual reason for skipping.
-        var command = await _mediator.Send(new ChangeDeviceToSyncFailedCommand(deviceId, "api_error_matching_device_skipped_prematching_conditions_not_met"));
-        return OkOrError(command);
+        var result = await _mediator.Send(new ChangeDeviceToSyncFailedCommand(deviceId, "api_error_matching_device_skipped_prematching_conditions_not_met"));
+        return OkOrError(result);
     }
 }

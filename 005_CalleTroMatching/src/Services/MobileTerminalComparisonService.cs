@@ -40,15 +40,15 @@ public class MobileTerminalComparisonService : IMobileTerminalComparisonService
     private static IEnumerable<AudioInterruptionResult> GetNotUsedMobileTerminals(
         BaseStationDto productionBaseStation, List<MobileTerminalDto> deviceMobileTerminals)
     {
-        var notPairedMobileTerminals =
+        var notUsedMobileTerminalUids =
             deviceMobileTerminals.Select(x => x.MtUid)
                 .Except(productionBaseStation.MobileTerminals.Select(x => x.MtUid));
-        foreach (int? notPairedMobileTerminal in notPairedMobileTerminals) {
+        foreach (int? notUsedMobileTerminalUid in notUsedMobileTerminalUids) {
             yield return new AudioInterruptionResult(
                 type: AudioInterruptionResultType.MobileTerminal,
                 actionType: AudioInterruptionActionType.Unassign,
                 targetBaseStationId: productionBaseStation.Id,
-                targetId: notPairedMobileTerminal,
+                targetId: notUsedMobileTerminalUid,
                 messageKey: "api_error_matching_mobile_terminal_not_used_in_production");
         }
     }
@@ -56,16 +56,16 @@ public class MobileTerminalComparisonService : IMobileTerminalComparisonService
     private static IEnumerable<AudioInterruptionResult> GetNotPairedMobileTerminals(
         BaseStationDto productionBaseStation, List<MobileTerminalDto> deviceMobileTerminals)
     {
-        var notUsedMobileTerminalsIds =
+        var notPairedMobileTerminalUids =
             productionBaseStation.MobileTerminals.Select(x => x.MtUid)
                 .Except(deviceMobileTerminals.Select(x => x.MtUid));
 
-        foreach (int? notUsedMobileTerminalsId in notUsedMobileTerminalsIds) {
+        foreach (int? notPairedMobileTerminalUid in notPairedMobileTerminalUids) {
             yield return new AudioInterruptionResult(
                 type: AudioInterruptionResultType.MobileTerminal,
                 actionType: AudioInterruptionActionType.Remove,
                 targetBaseStationId: productionBaseStation.Id,
-                targetId: notUsedMobileTerminalsId,
+                targetId: notPairedMobileTerminalUid,
                 messageKey: "api_error_matching_mobile_terminal_not_paired");
         }
     }

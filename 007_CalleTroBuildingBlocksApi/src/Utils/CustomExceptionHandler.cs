@@ -26,15 +26,15 @@ public class CustomExceptionHandler
         {
             await _next(context);
         }
-        catch (BusinessException bo)
+        catch (BusinessException businessException)
         {
             context.Response.ContentType = "application/json";
             context.Response.StatusCode = 400;
-            if (bo.Props != null)
-                await context.Response.WriteAsJsonAsync(ResponseResult.ValidationErrorWithProps(false, bo.Code, bo.Props));
+            if (businessException.Props != null)
+                await context.Response.WriteAsJsonAsync(ResponseResult.ValidationErrorWithProps(false, businessException.Code, businessException.Props));
             else
             {
-                await using var memoryStream = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(ResponseResult.ValidationError(false, bo.Code))));
+                await using var memoryStream = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(ResponseResult.ValidationError(false, businessException.Code))));
                 await memoryStream.CopyToAsync(context.Response.Body);
             }
         }

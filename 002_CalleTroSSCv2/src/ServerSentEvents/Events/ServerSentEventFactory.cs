@@ -64,15 +64,15 @@ public class ServerSentEventFactory : IServerSentEventFactory
         // An open event takes its ResourceUrl from the payload's Path, not from
         // result.ResourceUrl.
         var payload = result.EventData ?? "";
-        var segment = result.EventData == null
+        var openMessage = result.EventData == null
             ? null
             : JsonSerializer.Deserialize<OpenMessage>(payload, _jsonOptions);
 
         return new OpenServerSentEvent
         {
             RawData = payload,
-            SessionUUID = segment?.SessionUUID,
-            ResourceUrl = segment?.Path ?? "",
+            SessionUUID = openMessage?.SessionUUID,
+            ResourceUrl = openMessage?.Path ?? "",
         };
     }
 

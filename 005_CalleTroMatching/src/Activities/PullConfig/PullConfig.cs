@@ -15,13 +15,13 @@ public class PullConfig : MatchingActivityBase<MatchingArguments, MatchingLog>
     public PullConfig(
         IDeviceCommunicationAdapter deviceCommunicationAdapter,
         IDeviceApiHubRepository deviceApiHubRepository,
-        IOrphanedAudioLinksService pullConfigService,
+        IOrphanedAudioLinksService orphanedAudioLinksService,
         ILogger<PullConfig> logger)
         : base(deviceCommunicationAdapter, deviceApiHubRepository, logger)
     {
         _deviceCommunicationAdapter = deviceCommunicationAdapter;
         _deviceApiHubRepository = deviceApiHubRepository;
-        _orphanedAudioLinksService = pullConfigService;
+        _orphanedAudioLinksService = orphanedAudioLinksService;
     }
 
     protected override async Task<ExecutionResult> ExecuteActivity(ExecuteContext<MatchingArguments> context)

@@ -44,9 +44,9 @@ public class PushConfigAudioLinks : MatchingActivityBase<MatchingArguments, Matc
             ThrowError(context, "api_error_matching_cannot_get_audio_links_from_device", productionBaseStation.Id);
         }
 
-        var deviceAudioLinksResponse = deviceAudioLinksResponseResult.Data;
+        var deviceAudioLinks = deviceAudioLinksResponseResult.Data;
 
-        foreach (var deviceAudioLink in deviceAudioLinksResponse)
+        foreach (var deviceAudioLink in deviceAudioLinks)
         {
             await this.RemoveAudioLink(context, deviceAudioLink, productionBaseStation);
         }
