@@ -23,7 +23,7 @@ public static class AuthAndLicensingRegistry
     /// device services into the dependency injection container.
     /// <para>
     /// The encryption service implementation is selected based on the host operating
-    /// system: <see cref="DeviceProtectionApiService"/> is registered on Windows and
+    /// system: <see cref="DataProtectionApiService"/> is registered on Windows and
     /// <see cref="AesEncryptionService"/> is registered on every other system (macOS, Linux).
     /// </para>
     /// <para>
@@ -49,7 +49,7 @@ public static class AuthAndLicensingRegistry
     {
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
         {
-            services.AddSingleton<IEncryptionService, DeviceProtectionApiService>();
+            services.AddSingleton<IEncryptionService, DataProtectionApiService>();
         }
         else
         {

@@ -3,5 +3,5 @@ namespace CalleTro.DeviceApiHub.AuthAndLicensing.Interfaces;
 internal interface IEncryptionService
 {
     string EncryptPassword(string password);
-    string DecryptPassword(string hashedPassword);
+    string DecryptPassword(string encryptedPassword);
 }

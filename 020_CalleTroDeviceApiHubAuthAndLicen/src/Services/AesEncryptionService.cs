@@ -28,18 +28,18 @@ internal class AesEncryptionService : IEncryptionService
 
         using var encryptor = aes.CreateEncryptor();
 
-        var transform = encryptor.TransformFinalBlock(passwordAsBytes, 0, passwordAsBytes.Length);
-        var result = new byte[aes.IV.Length + transform.Length];
+        var encryptedBytes = encryptor.TransformFinalBlock(passwordAsBytes, 0, passwordAsBytes.Length);
+        var result = new byte[aes.IV.Length + encryptedBytes.Length];
 
         Buffer.BlockCopy(aes.IV, 0, result, 0, aes.IV.Length);
-        Buffer.BlockCopy(transform, 0, result, aes.IV.Length, transform.Length);
+        Buffer.BlockCopy(encryptedBytes, 0, result, aes.IV.Length, encryptedBytes.Length);
 
         return Convert.ToBase64String(result);
     }
 
-    public string DecryptPassword(string hashedPassword)
+    public string DecryptPassword(string encryptedPassword)
     {
-        var fullCipher = Convert.FromBase64String(hashedPassword);
+        var fullCipher = Convert.FromBase64String(encryptedPassword);
 
         // The IV length is fixed at 16 bytes, matching AES's 128-bit block, and must agree with
         // what EncryptPassword wrote in front of the ciphertext.

@@ -14,9 +14,9 @@ using System.Security.Cryptography;
 using System.Text;
 
 namespace CalleTro.DeviceApiHub.AuthAndLicensing.Services;
-internal class DeviceProtectionApiService : IEncryptionService
+internal class DataProtectionApiService : IEncryptionService
 {
-    private readonly ILogger<DeviceProtectionApiService> _logger;
+    private readonly ILogger<DataProtectionApiService> _logger;
     private byte[]? _secretKey;
     private string? _pathToStoredKey;
 
@@ -27,7 +27,7 @@ internal class DeviceProtectionApiService : IEncryptionService
     private readonly int _initializationVectorLength = Aes.Create().BlockSize / 8;
     private readonly ICredentialOption _credentialOption;
 
-    public DeviceProtectionApiService(ICredentialOption credentialOption, ILogger<DeviceProtectionApiService> logger)
+    public DataProtectionApiService(ICredentialOption credentialOption, ILogger<DataProtectionApiService> logger)
     {
         _logger = logger;
         _credentialOption = credentialOption;
@@ -50,25 +50,25 @@ internal class DeviceProtectionApiService : IEncryptionService
 
         using var encryptor = aes.CreateEncryptor();
 
-        var transform = encryptor.TransformFinalBlock(passwordAsBytes, 0, passwordAsBytes.Length);
-        var result = new byte[aes.IV.Length + transform.Length];
+        var encryptedBytes = encryptor.TransformFinalBlock(passwordAsBytes, 0, passwordAsBytes.Length);
+        var result = new byte[aes.IV.Length + encryptedBytes.Length];
 
         Buffer.BlockCopy(aes.IV, 0, result, 0, aes.IV.Length);
-        Buffer.BlockCopy(transform, 0, result, aes.IV.Length, transform.Length);
+        Buffer.BlockCopy(encryptedBytes, 0, result, aes.IV.Length, encryptedBytes.Length);
 
         return Convert.ToBase64String(result);
     }
 
-    public string DecryptPassword(string hashedPassword)
+    public string DecryptPassword(string encryptedPassword)
     {
         InitialCheckSecretKey();
         ValidateSecretKey(_secretKey);
-        var fullCipher = Convert.FromBase64String(hashedPassword);
+        var fullCipher = Convert.FromBase64String(encryptedPassword);
 
         // The input must hold at least a full IV; everything after it is treated as ciphertext.
         if (fullCipher.Length < _initializationVectorLength)
         {
-            throw new ArgumentException("The hashed password is too short", nameof(hashedPassword));
+            throw new ArgumentException("The hashed password is too short", nameof(encryptedPassword));
         }
 
         var iv = new byte[_initializationVectorLength];
