@@ -17,8 +17,7 @@ public class CertificateRepository : ICertificateRepository
 
     public Task<CalleTro.DeviceApiHub.Contracts.Models.Certificate?> GetCertificateByIp(string ip)
     {
-        CalleTro.DeviceApiHub.Contracts.Models.Certificate? cert = _dataBase.Collection.Values.FirstOrDefault(x => x.Ip == ip);
-        return Task.FromResult(cert);
+        return Task.FromResult(_dataBase.Collection.Values.FirstOrDefault(x => x.Ip == ip));
     }
 
     public Task<int> AddCertificate(CalleTro.DeviceApiHub.Contracts.Models.Certificate certificate)

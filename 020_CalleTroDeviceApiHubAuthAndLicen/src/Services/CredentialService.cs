@@ -177,7 +177,6 @@ internal class CredentialService(ICredentialRepository credentialRepository,
         // Example: user "u" and password "p" give "u:p", whose UTF-8 bytes 75 3A 70 encode to
         // "dTpw".
         var credentials = $"{userName}:{password}";
-        var encodedCredentials = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(credentials));
-        return encodedCredentials;
+        return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(credentials));
     }
 }
