@@ -63,11 +63,11 @@ public static class DataAccessRegistry
 
             var queue = sp.GetRequiredService<IInMemoryDbQueue<DbMessage<BaseStationDto>>>();
 
-            var concurrent = sp.GetRequiredService<BuildingBlocks.Application.Factories.IConcurrentDictionaryFactory>();
+            var concurrentDictionaryFactory = sp.GetRequiredService<BuildingBlocks.Application.Factories.IConcurrentDictionaryFactory>();
 
             var logger = sp.GetRequiredService<ILogger<BaseStationDataProvider>>();
 
-            var baseStationProvider = new BaseStationDataProvider(queue, dbFileHandler, concurrent, logger);
+            var baseStationProvider = new BaseStationDataProvider(queue, dbFileHandler, concurrentDictionaryFactory, logger);
 
             baseStationProvider.LoadDataCollection();
 

@@ -56,8 +56,8 @@ public class DeviceCommunicationAdapter(ISSCv2Connector sscv2Connector) : IDevic
         ResponseResult<DeviceIdentity> identityResponse = await GetDeviceIdentity(ip);
         componentResponses.Add(identityResponse);
 
-        ResponseResult<FirmwareInfo> firmwareUpdateResponse = await GetFirmwareInfo(ip);
-        componentResponses.Add(firmwareUpdateResponse);
+        ResponseResult<FirmwareInfo> firmwareInfoResponse = await GetFirmwareInfo(ip);
+        componentResponses.Add(firmwareInfoResponse);
 
         ResponseResult<MadiAudioInterface> madi1Response = await GetMadi1Status(ip);
         componentResponses.Add(madi1Response);
@@ -100,11 +100,11 @@ public class DeviceCommunicationAdapter(ISSCv2Connector sscv2Connector) : IDevic
         }
         bs.UpdateAntennas(antennaPortsResponse.Data);
         bs.Serial = identityResponse.Data?.Serial ?? string.Empty;
-        bs.FirmwareInfo.State = firmwareUpdateResponse.Data?.State;
-        bs.FirmwareInfo.DeviceVersion = firmwareUpdateResponse.Data?.DeviceVersion;
-        bs.FirmwareInfo.Progress = firmwareUpdateResponse.Data?.Progress;
-        bs.FirmwareInfo.LastStatus = firmwareUpdateResponse.Data?.LastStatus;
-        bs.FirmwareInfo.LastStatusDetailed = firmwareUpdateResponse.Data?.LastStatusDetailed;
+        bs.FirmwareInfo.State = firmwareInfoResponse.Data?.State;
+        bs.FirmwareInfo.DeviceVersion = firmwareInfoResponse.Data?.DeviceVersion;
+        bs.FirmwareInfo.Progress = firmwareInfoResponse.Data?.Progress;
+        bs.FirmwareInfo.LastStatus = firmwareInfoResponse.Data?.LastStatus;
+        bs.FirmwareInfo.LastStatusDetailed = firmwareInfoResponse.Data?.LastStatusDetailed;
         bs.UpdateAudioInterfaceMadi1(madi1Response.Data);
         bs.UpdateAudioInterfaceMadi2(madi2Response.Data);
         bs.UpdateAudioInterfaceWordClock(wordClockResponse.Data);

@@ -16,11 +16,11 @@ internal class ProductionContextRepository : IProductionContextRepository
 
     public Task<bool> AddOrUpdate(ProductionSync productionSync)
     {
-        var deviceState = _dataBase.Collection.Values.FirstOrDefault(x => x.BaseStationId == productionSync.BaseStationId);
+        var existing = _dataBase.Collection.Values.FirstOrDefault(x => x.BaseStationId == productionSync.BaseStationId);
 
-        if (deviceState is not null)
+        if (existing is not null)
         {
-            productionSync.Id = deviceState.Id;
+            productionSync.Id = existing.Id;
         }
 
         return _dataBase.UpdateCollection(productionSync);
@@ -28,11 +28,11 @@ internal class ProductionContextRepository : IProductionContextRepository
 
     public Task<bool> ChangeProductionState(int productionId, ProductionState productionState)
     {
-        var result = _dataBase.Collection.Values
+        var baseStationIds = _dataBase.Collection.Values
             .Where(x => x.ProductionId == productionId)
             .Select(x => x.BaseStationId);
 
-        foreach (var baseStationId in result)
+        foreach (var baseStationId in baseStationIds)
         {
             var deviceStateInProduction = GetDeviceState(productionState, _dataBase.Collection[baseStationId].DeviceStateInProduction);
 
@@ -66,13 +66,13 @@ internal class ProductionContextRepository : IProductionContextRepository
 
     public Task<DeviceStateInProduction> GetDeviceState(int baseStationId)
     {
-        var deviceState = _dataBase.Collection.Values.FirstOrDefault(x => x.BaseStationId == baseStationId);
-        if (deviceState is null)
+        var productionSync = _dataBase.Collection.Values.FirstOrDefault(x => x.BaseStationId == baseStationId);
+        if (productionSync is null)
         {
             return Task.FromResult(DeviceStateInProduction.Unknown);
         }
 
-        return Task.FromResult(deviceState.DeviceStateInProduction);
+        return Task.FromResult(productionSync.DeviceStateInProduction);
     }
 
     public Task<ProductionState?> GetProductionState(int productionId)
@@ -99,14 +99,14 @@ internal class ProductionContextRepository : IProductionContextRepository
 
     public async Task<bool> Delete(int baseStationId)
     {
-        var bs = _dataBase.Collection.Values.FirstOrDefault(x => x.BaseStationId == baseStationId);
+        var productionSync = _dataBase.Collection.Values.FirstOrDefault(x => x.BaseStationId == baseStationId);
 
-        if (bs is null)
+        if (productionSync is null)
         {
             return false;
         }
 
-        return await _dataBase.RemoveFromCollection(bs);
+        return await _dataBase.RemoveFromCollection(productionSync);
     }
 
     public Task<bool> IsDeviceOnline(int baseStationId)
@@ -122,9 +122,9 @@ internal class ProductionContextRepository : IProductionContextRepository
     public async Task<bool> DeleteProduction(int productionId)
     {
         var result = true;
-        foreach (var bs in _dataBase.Collection.Values.Where(x => x.ProductionId == productionId).ToList())
+        foreach (var productionSync in _dataBase.Collection.Values.Where(x => x.ProductionId == productionId).ToList())
         {
-            result &= await _dataBase.RemoveFromCollection(bs);
+            result &= await _dataBase.RemoveFromCollection(productionSync);
         }
 
         return result;

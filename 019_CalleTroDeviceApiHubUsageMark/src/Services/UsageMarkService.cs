@@ -13,8 +13,8 @@ public class UsageMarkService(
     ILogger<UsageMarkService> logger)
     : IUsageMarkService
 {
-    private readonly Dictionary<string, Timer> _recurenceTasks = new ();
-    private readonly object _recurenceTasksLock = new ();
+    private readonly Dictionary<string, Timer> _usageMarkTimers = new ();
+    private readonly object _usageMarkTimersLock = new ();
     private readonly int _resetIntervalMinValue = 5;
     private readonly int _resetIntervalMaxValue = 3600;
 
@@ -34,9 +34,9 @@ public class UsageMarkService(
         if (usageMarkSettings is null || usageMarkSettings.ResetInterval < _resetIntervalMinValue || usageMarkSettings.ResetInterval > _resetIntervalMaxValue)
             throw new ArgumentException("UsageMarkSettings are incorrect");
         
-        lock (_recurenceTasksLock)
+        lock (_usageMarkTimersLock)
         {
-            if(_recurenceTasks.ContainsKey(ipAddress))
+            if(_usageMarkTimers.ContainsKey(ipAddress))
                 return;
             
             logger.LogInformation("Starting UsageMark for {IpAddress}", ipAddress);
@@ -56,7 +56,7 @@ public class UsageMarkService(
                 dueTime: TimeSpan.Zero, 
                 period: TimeSpan.FromSeconds(usageMarkSettings.ResetInterval - usageMarkSettings.ResetIntervalJitter));
 
-            _recurenceTasks.Add(ipAddress, timer);
+            _usageMarkTimers.Add(ipAddress, timer);
         }
     }
 
@@ -65,9 +65,9 @@ public class UsageMarkService(
         var usageMarkSettings = GetValidatedSettings();
         
         Timer? timer;
-        lock (_recurenceTasksLock)
+        lock (_usageMarkTimersLock)
         {
-            if (!_recurenceTasks.Remove(ipAddress, out timer)) return;
+            if (!_usageMarkTimers.Remove(ipAddress, out timer)) return;
         }
         timer.Change(Timeout.Infinite, Timeout.Infinite);
         await timer.DisposeAsync();

@@ -21,10 +21,10 @@ internal class CredentialOption : ICredentialOption
 
     public string GetLocationDeviceTempData()
     {
-        var databasefilepath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), DbConnectionString.ConfigDirectoryName, _connectionString.Value.CredentialTempData);
-        CreateDirectoryIfNotExist(databasefilepath);
+        var tempDataFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), DbConnectionString.ConfigDirectoryName, _connectionString.Value.CredentialTempData);
+        CreateDirectoryIfNotExist(tempDataFilePath);
 
-        return databasefilepath;
+        return tempDataFilePath;
     }
 
     private static void CreateDirectoryIfNotExist(string fileName)

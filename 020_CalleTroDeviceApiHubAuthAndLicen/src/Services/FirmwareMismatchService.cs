@@ -128,7 +128,7 @@ public class FirmwareMismatchService(
     private static FirmwareMismatchDto CalculateMismatchWithInfo(string calleTroVersion, string batVersion)
     {
         bool mismatch;
-        var res = string.Empty;
+        var resolution = string.Empty;
         // Only the first two dot-separated parts are used, parsed as decimals; anything after the
         // minor part is ignored. Example: hub "2.1" against device "1.9" gives majors 2 > 1, so
         // the answer is UpdateBaseStation.
@@ -140,12 +140,12 @@ public class FirmwareMismatchService(
         if (calleTroMajor > bsMajor)
         {
             mismatch = true;
-            res = "UpdateBaseStation";
+            resolution = "UpdateBaseStation";
         }
         else if (calleTroMajor < bsMajor)
         {
             mismatch = true;
-            res = "UpdateCalleTro";
+            resolution = "UpdateCalleTro";
         }
         else
         {
@@ -159,12 +159,12 @@ public class FirmwareMismatchService(
             if (calleTroMinor > bsMinor)
             {
                 mismatch = true;
-                res = "UpdateBaseStation";
+                resolution = "UpdateBaseStation";
             }
             else
             {
                 mismatch = false;
-                res = "";
+                resolution = "";
             }
         }
         
@@ -173,7 +173,7 @@ public class FirmwareMismatchService(
             IsMismatch = mismatch,
             CalleTroInterfaceVersion = calleTroVersion,
             BaseStationInterfaceVersion = batVersion,
-            MismatchResolution = res
+            MismatchResolution = resolution
         };
     }
 }

@@ -13,9 +13,9 @@ internal class SmoBuildService : ISmoBuildService
     private const decimal SmoVersion = 0.8M;
     private readonly IDeviceCommunicationAdapter _adapter;
 
-    public SmoBuildService(IDeviceCommunicationAdapter _communicationAdapter)
+    public SmoBuildService(IDeviceCommunicationAdapter communicationAdapter)
     {
-        _adapter = _communicationAdapter;
+        _adapter = communicationAdapter;
     }
 
     public async Task<ResponseResult<bool?>> IsSmoBuildActive(string ip)
@@ -62,9 +62,9 @@ internal class SmoBuildService : ISmoBuildService
         var versions = version.Split('.');
         if (versions.Length < 2) return false;
 
-        if (!decimal.TryParse(versions[0] + "." + versions[1], NumberStyles.Any, CultureInfo.InvariantCulture, out var myVer))
+        if (!decimal.TryParse(versions[0] + "." + versions[1], NumberStyles.Any, CultureInfo.InvariantCulture, out var parsedVersion))
             return false;
 
-        return myVer == SmoVersion;
+        return parsedVersion == SmoVersion;
     }
 }
