@@ -30,10 +30,7 @@ public class ConcurrentDictionary<TKey, TValue> : IConcurrentDictionary<TKey, TV
 
     public bool Remove(TKey key, out TValue value)
     {
-        var removed = _dictionary.Remove(key, out var extractedValue);
-        value = extractedValue;
-
-        return removed;
+        return _dictionary.Remove(key, out value);
     }
 
     public bool TryGetValue(TKey key, out TValue value)

@@ -29,9 +29,7 @@ public class MobileTerminalAddedEventConsumer : IConsumer<MobileTerminalAddedEve
             return;
         }
 
-        var deviceModel = DeviceModel.MobileSet;
-        
-        stageProduction.AddOrUpdateDevice(context.Message.BaseStationId, deviceModel, context.Message.NewMtId);
+        stageProduction.AddOrUpdateDevice(context.Message.BaseStationId, DeviceModel.MobileSet, context.Message.NewMtId);
         await _repository.UpdateStageProduction(stageProduction);
     }
 }

@@ -16,8 +16,7 @@ public class UsageMarkConverter : JsonConverter<UsageMarkDto>
         using JsonDocument doc = JsonDocument.ParseValue(ref reader);
         JsonElement root = doc.RootElement;
 
-        const int defaultTimer = DefaultValueTimer;
-        int timer = root.TryGetPropertyIntOrDefault("timer", defaultTimer);
+        int timer = root.TryGetPropertyIntOrDefault("timer", DefaultValueTimer);
         var usedBy = root.TryGetPropertyString("usedBy");
 
         return new UsageMarkDto { Timer = timer, UsedBy = usedBy };

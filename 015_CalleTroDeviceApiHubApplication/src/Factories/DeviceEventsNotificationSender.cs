@@ -372,9 +372,8 @@ public class DeviceEventsNotificationSender : IDeviceEventsNotificationSender
 
     private async Task<DpcBaseStationDto> CreateBaseDpc(BaseStationDto baseStation)
     {
-        var coreDeviceDto = baseStation;
         DeviceStateInProduction state = await _productionContextService.GetDeviceState(baseStation.Id);
-        return DpcBaseStationDto.DeviceWithMandatoryProperties(coreDeviceDto, state);
+        return DpcBaseStationDto.DeviceWithMandatoryProperties(baseStation, state);
     }
 
     public async Task OverallDeviceStateChanged(BaseStationDto baseStation, OverallDeviceState state)

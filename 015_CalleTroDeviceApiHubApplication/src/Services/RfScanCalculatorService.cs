@@ -27,7 +27,7 @@ public class RfScanCalculatorService : IRfScanCalculatorService
         {
             Frequency = Math.Round(scan.Frequency / _hertzMultiplier, 2),
             FrequencyInt = Math.Round(scan.Frequency / _hertzMultiplier, 0, MidpointRounding.ToNegativeInfinity),
-            RmsData = (double)scan.Level,
+            RmsData = scan.Level,
             RmsLinearData = Math.Pow(10, scan.Level / 10d)
         }).ToList();
 
@@ -123,8 +123,6 @@ public class RfScanCalculatorService : IRfScanCalculatorService
             mode = BandwidthMode.Mhz8;
         }
         
-        var modeBandwidthHalf = (int)mode / 2;
-
-        return modeBandwidthHalf;
+        return (int)mode / 2;
     }
 }

@@ -58,8 +58,6 @@ public class FirmwareUpdateCommandHandler : IHandlerWrapper<FirmwareUpdateComman
             return ResponseResult.MapResponse(fileBytes.ErrorType, fileBytes.Message, fileBytes.HttpError, false);
         }
 
-        var result = await _deviceCommunicationAdapter.FirmwareUpdate(baseStation.IpAddress, fileBytes.Data);
-
-        return result;
+        return await _deviceCommunicationAdapter.FirmwareUpdate(baseStation.IpAddress, fileBytes.Data);
     }
 }
