@@ -20,6 +20,6 @@ internal static class Sscv2HubLoggerExtensions
         var threadName = Thread.CurrentThread.Name;
         var formattedMessage = $"{Tag} {message};{threadId};{threadName};{{Dto}}";
 
-        logger.LogDebug(formattedMessage, dto); // << zaloguj string, nie sscv2hubMessage
+        logger.LogDebug(formattedMessage, dto); // log the serialized string, not the sscv2hubMessage object
     }
 }

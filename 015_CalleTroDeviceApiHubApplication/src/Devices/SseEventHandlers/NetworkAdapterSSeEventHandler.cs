@@ -41,7 +41,7 @@ public class NetworkAdapterSseEventHandler : BaseStationSseEventHandler<NetworkA
         
         if (data.Ipv4.Method != ManualMode)
         {
-            _logger.LogError("Network adapter is not in Manual Mode. Issue will be fixed in Release 2");
+            _logger.LogError("Network adapter is not in Manual Mode");
             return;
         }
     
