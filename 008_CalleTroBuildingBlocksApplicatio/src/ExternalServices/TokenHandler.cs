@@ -26,8 +26,8 @@ public class TokenHandler : ITokenHandler
 
             if (!IsTokenNullOrWhiteSpace())
             {
-                var jwtHandler = _handler.ReadJwtToken(_token ?? string.Empty);
-                Claims = jwtHandler.Claims.GroupBy(x => x.Type).ToDictionary(g => g.Key, g => g.First());
+                var jwtToken = _handler.ReadJwtToken(_token ?? string.Empty);
+                Claims = jwtToken.Claims.GroupBy(x => x.Type).ToDictionary(g => g.Key, g => g.First());
             }
         }
     }

@@ -22,9 +22,9 @@ namespace CalleTro.Production.Application.Queries
 
         public async Task<ResponseResult<IEnumerable<StageProductionDto>>> Handle(GetAllStageProductionsQuery request, CancellationToken cancellationToken)
         {
-            var baseStations = await _repository.GetStageProductions();
+            var stageProductions = await _repository.GetStageProductions();
 
-            return ResponseResult.Ok(baseStations.MapToStageProductionsDto());
+            return ResponseResult.Ok(stageProductions.MapToStageProductionsDto());
         }
     }
 }

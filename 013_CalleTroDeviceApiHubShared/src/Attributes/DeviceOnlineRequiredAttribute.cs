@@ -21,16 +21,16 @@ public class DeviceOnlineRequiredAttribute : Attribute, IAsyncActionFilter
     
     public async Task OnActionExecutionAsync(ActionExecutingContext context, ActionExecutionDelegate next)
     {
-        var baseStationIdParam = 0;
+        var baseStationId = 0;
 
         if (context.HttpContext.Request.Query.ContainsKey(BaseStationIdParam))
         {
-            int.TryParse(context.HttpContext.Request.Query[BaseStationIdParam].ToString(), out baseStationIdParam);
+            int.TryParse(context.HttpContext.Request.Query[BaseStationIdParam].ToString(), out baseStationId);
         }
         else if (context.RouteData.Values.TryGetValue(BaseStationIdParam, out var value) && value != null)
-            int.TryParse(value.ToString(), out baseStationIdParam);
+            int.TryParse(value.ToString(), out baseStationId);
 
-        if (baseStationIdParam == default)
+        if (baseStationId == default)
         {
             context.Result = new NotFoundObjectResult(new ResponseResult<bool>(
                 false, 
@@ -41,7 +41,7 @@ public class DeviceOnlineRequiredAttribute : Attribute, IAsyncActionFilter
             return;
         }
         
-        if (await _productionContextService.IsDeviceOnline(baseStationIdParam))
+        if (await _productionContextService.IsDeviceOnline(baseStationId))
         {
             await next();
             return;

@@ -2,7 +2,7 @@
  * Immutable notification preferences for one user, with a default builder and a merge step.
  * GetDefault builds the starting record, and Update returns a new copy in which each non-null
  * option replaces the current value, leaving the original untouched. Both rely on
- * CalculateSeconds, which reads the do-not-disturb value as a whole number of hours and turns it
+ * HoursFromNowInUnixMilliseconds, which reads the do-not-disturb value as a whole number of hours and turns it
  * into an end time counted from the moment of the call.
  */
 namespace CalleTro.Settings.Domain.Models;
@@ -113,7 +113,7 @@ public record NotificationSettings
                 : options.DoNotDisturbSelectedValue;
             // int.Parse throws FormatException for a non-integer value, so a bad selection aborts
             // the whole update before any copy is made.
-            doNotDisturbToDate = CalculateSeconds(int.Parse(input));
+            doNotDisturbToDate = HoursFromNowInUnixMilliseconds(int.Parse(input));
             doNotDisturb = options.DoNotDisturb.Value;
             doNotDisturbSelectedvalue = input;
         }
@@ -121,7 +121,7 @@ public record NotificationSettings
         {
             // Only a new duration is given, so the flag keeps its value but the end time restarts
             // from now; "8" chosen at 12:00 ends at 20:00.
-            var input = CalculateSeconds(int.Parse(options.DoNotDisturbSelectedValue));
+            var input = HoursFromNowInUnixMilliseconds(int.Parse(options.DoNotDisturbSelectedValue));
             doNotDisturbToDate = input;
             doNotDisturbSelectedvalue = options.DoNotDisturbSelectedValue;
         }
@@ -156,7 +156,7 @@ public record NotificationSettings
     {
         // The end time is filled in even though DoNotDisturb starts false, so a default record
         // already holds a moment one hour after it was built.
-        var doNotDisturbToDate = CalculateSeconds(int.Parse(DefaultDoNotDisturbSelectedValue));
+        var doNotDisturbToDate = HoursFromNowInUnixMilliseconds(int.Parse(DefaultDoNotDisturbSelectedValue));
 
         return new NotificationSettings()
         {
@@ -181,7 +181,7 @@ public record NotificationSettings
     /// of 14:00 in milliseconds. AddHours throws ArgumentOutOfRangeException if the result leaves
     /// the DateTimeOffset range.
     /// </summary>
-    private static long CalculateSeconds(int value)
+    private static long HoursFromNowInUnixMilliseconds(int value)
     {
         var dateAsDateTimeOffset = DateTimeOffset.Now;
         return dateAsDateTimeOffset.AddHours(value).ToUnixTimeMilliseconds();

@@ -10,7 +10,7 @@ public class SseMessageProcessor : ISseMessageProcessor
     private readonly IServiceProvider _serviceProvider;
     private readonly ILogger<SseMessageProcessor> _logger;
 
-    private readonly Dictionary<string, Type> _messageTypeToActionMapper = new()
+    private readonly Dictionary<string, Type> _resourceUrlToHandlerType = new()
     {
         {"/api/mts/paired/all", typeof(IMobileTerminalSseEventHandler)},
         {"/api/mts/pairable", typeof(IPairableMobileTerminalSseEventHandler)},
@@ -69,10 +69,10 @@ public class SseMessageProcessor : ISseMessageProcessor
 
         try
         {
-            if (_messageTypeToActionMapper.TryGetValue(sseMessage.Event.ResourceUrl, out var action)
-                    && _serviceProvider.GetService(action) is ISseEventHandler actionInstance)
+            if (_resourceUrlToHandlerType.TryGetValue(sseMessage.Event.ResourceUrl, out var handlerType)
+                    && _serviceProvider.GetService(handlerType) is ISseEventHandler handler)
             {
-                await actionInstance.Handle(sseMessage);
+                await handler.Handle(sseMessage);
             }
         }
         catch (Exception exception)

@@ -147,8 +147,8 @@ public class AntennaPortSseEventHandler : BaseStationSseEventHandler<AntennaPort
     {
         var oldAntenna = baseStation.AntennaPorts.Find(ap => ap.Id.Value == newlyConnectedAntenna.Id.Value);
         var wasMismatched = oldAntenna?.Bindings.Any(b => b.Binding.IsSet && b.Mismatch == true) ?? false;
-        var ismatch = newlyConnectedAntenna.Bindings.Any(b => b.Binding.IsSet && b.Mismatch == true);
-        if (!wasMismatched && ismatch)
+        var isMismatched = newlyConnectedAntenna.Bindings.Any(b => b.Binding.IsSet && b.Mismatch == true);
+        if (!wasMismatched && isMismatched)
         {
             _ = _notificationService.SendAntennaTypeMismatchError(
                 baseStation.DeviceName,

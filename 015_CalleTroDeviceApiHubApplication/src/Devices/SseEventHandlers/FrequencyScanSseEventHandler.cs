@@ -12,7 +12,7 @@ public class FrequencyScanSseEventHandler : BaseStationSseEventHandler<Frequency
 {
     private readonly IRfScanService _rfScanService;
     private readonly IDeviceEventsNotificationSender _deviceEventsNotificationSender;
-    private readonly int UrlLength;
+    private readonly int ScanUrlPrefixLength;
 
     public FrequencyScanSseEventHandler(IRfScanService rfScanService, IDeviceEventsNotificationSender deviceEventsNotificationSender,
         ILogger<FrequencyScanSseEventHandler> logger,
@@ -20,19 +20,19 @@ public class FrequencyScanSseEventHandler : BaseStationSseEventHandler<Frequency
     {
         _rfScanService = rfScanService;
         _deviceEventsNotificationSender = deviceEventsNotificationSender;
-        UrlLength = "/api/rf/scan/".Length;
+        ScanUrlPrefixLength = "/api/rf/scan/".Length;
     }
 
     protected override async Task Handle(MessageReceivedEventArgs sseMessage, FrequencyScanLiveData data, BaseStationDto baseStation)
     {
         data.BaseStationId = sseMessage.BaseStationId;
-        if (sseMessage.Event.ResourceUrl.Length <= UrlLength)
+        if (sseMessage.Event.ResourceUrl.Length <= ScanUrlPrefixLength)
         {
             _logger.LogError("Resource URL is not valid");
             return;
         }
 
-        data.AntennaPortId = sseMessage.Event.ResourceUrl[UrlLength].ToString();
+        data.AntennaPortId = sseMessage.Event.ResourceUrl[ScanUrlPrefixLength].ToString();
         var frequencyScanLiveDataResult = _rfScanService.MapProperties(data);
         await _deviceEventsNotificationSender.FrequencyScanChanged(frequencyScanLiveDataResult);
     }

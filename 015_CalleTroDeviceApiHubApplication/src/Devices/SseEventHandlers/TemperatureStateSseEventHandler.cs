@@ -10,12 +10,12 @@ namespace CalleTro.DeviceApiHub.Application.Devices.SseEventHandlers;
 
 public class TemperatureStateSseEventHandler : BaseStationSseEventHandler<Temperature>, ITemperatureStateSseEventHandler
 {
-    private readonly IDeviceEventsNotificationSender _deviceApiNotifier;
+    private readonly IDeviceEventsNotificationSender _deviceEventsNotificationSender;
     private readonly INotificationService _notificationService;
     
-    public TemperatureStateSseEventHandler(ILogger<TemperatureStateSseEventHandler> logger, IDeviceApiHubRepository repository, IDeviceEventsNotificationSender deviceApiNotifier, INotificationService notificationService) : base(logger, repository)
+    public TemperatureStateSseEventHandler(ILogger<TemperatureStateSseEventHandler> logger, IDeviceApiHubRepository repository, IDeviceEventsNotificationSender deviceEventsNotificationSender, INotificationService notificationService) : base(logger, repository)
     {
-        _deviceApiNotifier = deviceApiNotifier;
+        _deviceEventsNotificationSender = deviceEventsNotificationSender;
         _notificationService = notificationService;
     }
 
@@ -24,7 +24,7 @@ public class TemperatureStateSseEventHandler : BaseStationSseEventHandler<Temper
         await SendNotifications(data, baseStation);
         baseStation.UpdateTemperature(data);
         await _deviceApiHubRepository.UpdateBaseStation(baseStation);
-        await _deviceApiNotifier.TemperatureStateChanged(baseStation.Id, data);
+        await _deviceEventsNotificationSender.TemperatureStateChanged(baseStation.Id, data);
     }
 
     private async Task SendNotifications(Temperature temperatureState, BaseStationDto baseStation)

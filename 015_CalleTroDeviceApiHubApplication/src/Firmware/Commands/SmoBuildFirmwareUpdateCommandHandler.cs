@@ -33,8 +33,8 @@ public class SmoBuildFirmwareUpdateCommandHandler : IHandlerWrapper<SmoBuildFirm
         if (assemblyPath == null) return _errorsFactory.SmoBuildFirmwareFileWasNotFound<bool>(smoFileName);
         var fullFilePath = Path.Combine(assemblyPath, smoFileName);
         if (!_fileWrapper.Exists(fullFilePath)) return _errorsFactory.SmoBuildFirmwareFileWasNotFound<bool>(fullFilePath);
-        var firmwareUpdate = await _fileWrapper.ReadAllBytesAsync(fullFilePath, cancellationToken);
+        var firmwareFileBytes = await _fileWrapper.ReadAllBytesAsync(fullFilePath, cancellationToken);
 
-        return await _deviceCommunicationAdapter.FirmwareUpdate(request.Ip, firmwareUpdate);
+        return await _deviceCommunicationAdapter.FirmwareUpdate(request.Ip, firmwareFileBytes);
     }
 }
