@@ -28,7 +28,7 @@ public static class NotificationMapper
     {
         var notificationDocument = new BsonDocument
         {
-            [Id] = (BsonValue)Guid.NewGuid(),
+            [Id] = Guid.NewGuid(),
             [NotificationKeyField] = parameters.NotificationKey,
             [TimeStampField] = parameters.TimeStamp,
             [SeverityField] = severity.ToString()

@@ -89,15 +89,13 @@ public class DevicesHealthCheck : IHealthCheck
         KeyValuePair<KeyValuePair<string, ISseClient>, Task<HttpResponseMessage>> deviceHealth,
         string deviceIp)
     {
-        var newHealthStatus = HealthStatus.Unhealthy;
-
         if (deviceHealth.Key.Value?.CurrentState is SseClientState.Connected or SseClientState.Ready)
         {
             _logger.LogWarning("Communication with device {Ip} is unhealthy. Suspending...", deviceIp);
             deviceHealth.Key.Value?.Suspend();
         }
 
-        return newHealthStatus;
+        return HealthStatus.Unhealthy;
     }
 
     private async Task HandleSuccessResponse(

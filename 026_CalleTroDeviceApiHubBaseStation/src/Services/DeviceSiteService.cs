@@ -26,8 +26,6 @@ public class DeviceSiteService : IDeviceSiteService
             return _errorsFactory.BaseStationNotFound<bool>(baseStationId);
         }
 
-        var response = await _deviceCommunicationAdapter.UpdateDeviceSite(baseStation.IpAddress, deviceSite);
-
-        return response;
+        return await _deviceCommunicationAdapter.UpdateDeviceSite(baseStation.IpAddress, deviceSite);
     }
 }

@@ -26,7 +26,7 @@ public static class BaseStationDtoExtensions
             {
                 RfChannelId = rf.Id.RfChannelId,
                 IsEnabled = rf.IsEnabled ?? false,
-                Frequency = rf.FrequencyInMHz is null ? null : (long)rf.FrequencyInMHz,
+                Frequency = rf.FrequencyInMHz,
                 BandwidthMode = rf.BandwidthModeV2?.Value.ToString(),
                 RfMute = rf.RfMute,
                 TransmissionPower = rf.TxPower?.Value,

@@ -22,7 +22,6 @@ public class
     public Task<ResponseResult<IEnumerable<AudioLinkInfoDto>>> Handle(GetAllAudioLinkInfoQuery request,
         CancellationToken cancellationToken)
     {
-        var responseResult = ResponseResult.Ok(_audioLinkInfoService.GetAudioLinkInfoDtos());
-        return Task.FromResult(responseResult);
+        return Task.FromResult(ResponseResult.Ok(_audioLinkInfoService.GetAudioLinkInfoDtos()));
     }
 }
