@@ -107,21 +107,21 @@ public class MobileTerminalService : DeviceBaseCreator, IMobileTerminalService
                     .ApiErrorIemGroupingNoGroupableMobileTerminals);
             }
 
-            var mtWithKnownAudioLink = mtInSameRfChannel.Where(x => x.IemAudiolinkId != leadMtAudioLinkId)
+            var groupableMts = mtInSameRfChannel.Where(x => x.IemAudiolinkId != leadMtAudioLinkId)
                 .ToList();
-            if (mtWithKnownAudioLink.Count <= 0)
+            if (groupableMts.Count <= 0)
             {
                 return ResponseResult.NotFound<bool>(BuildingBlocks.Contracts.Resources.ApiErrorResource
                     .ApiErrorIemGroupingNoGroupableMobileTerminals);
             }
 
-            var sourceAudioLink = mtWithKnownAudioLink.Find(x => x.IemAudiolinkId != -1)?.IemAudiolinkId ?? -1;
+            var sourceAudioLink = groupableMts.Find(x => x.IemAudiolinkId != -1)?.IemAudiolinkId ?? -1;
 
-            var audioLinkToBeRemoved = baseStationDto.MobileTerminals.Where(x =>
+            var mtsOnSourceAudioLink = baseStationDto.MobileTerminals.Where(x =>
                     x.IemAudiolinkId == sourceAudioLink)
                 .ToList();
 
-            var shouldRemoveAudioLink = !audioLinkToBeRemoved.Exists(x => !request.MtIds.Contains(x.MobileTerminalId));
+            var shouldRemoveAudioLink = !mtsOnSourceAudioLink.Exists(x => !request.MtIds.Contains(x.MobileTerminalId));
 
             foreach (var mobileTerminal in mtInSameRfChannel)
             {
@@ -219,12 +219,8 @@ public class MobileTerminalService : DeviceBaseCreator, IMobileTerminalService
                 MicAudioLink = requestMobileTerminalUpdate?.MicAudioLink,
                 Identify = requestMobileTerminalUpdate?.Identify,
                 HeadphoneVolume = requestMobileTerminalUpdate?.HeadphoneVolume,
-                HeadphoneVolumeMin = requestMobileTerminalUpdate?.HeadphoneVolumeMin is null
-                    ? null
-                    : (double?)requestMobileTerminalUpdate.HeadphoneVolumeMin,
-                HeadphoneVolumeMax = requestMobileTerminalUpdate?.HeadphoneVolumeMax is null
-                    ? null
-                    : (double?)requestMobileTerminalUpdate.HeadphoneVolumeMax,
+                HeadphoneVolumeMin = requestMobileTerminalUpdate?.HeadphoneVolumeMin,
+                HeadphoneVolumeMax = requestMobileTerminalUpdate?.HeadphoneVolumeMax,
                 HeadphoneBalance = requestMobileTerminalUpdate?.HeadphoneBalance,
                 MicPreampGain = requestMobileTerminalUpdate?.MicPreampGain,
                 MicLowCut = requestMobileTerminalUpdate?.MicLowCut,
