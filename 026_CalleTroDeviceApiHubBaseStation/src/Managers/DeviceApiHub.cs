@@ -38,8 +38,8 @@ public class DeviceApiHub : IDeviceApiHub
         var propertyChangedEvents = new List<Task>();
 
         var connectionTasks = new List<Task<BuildingBlocks.Contracts.Responses.ResponseResult<bool>>>();
-        var unpairedDevicesIdInProductions = _productionContextService.GetOfflineBaseStationsIdInProduction(productionId);
-        var baseStationDtos = await _deviceApiHubRepository.GetBaseStations(unpairedDevicesIdInProductions);
+        var offlineBaseStationIds = _productionContextService.GetOfflineBaseStationsIdInProduction(productionId);
+        var baseStationDtos = await _deviceApiHubRepository.GetBaseStations(offlineBaseStationIds);
 
         foreach (var bs in baseStationDtos)
         {
@@ -107,8 +107,8 @@ public class DeviceApiHub : IDeviceApiHub
         var baseStationsContextToUpdate = new List<Task>();
         var propertyChangedEvents = new List<Task>();
 
-        var unpairedDevicesIdInProductions = _productionContextService.GetOnlineBaseStationsIdInProduction(productionId);
-        var baseStations = await _deviceApiHubRepository.GetBaseStations(unpairedDevicesIdInProductions);
+        var onlineBaseStationIds = _productionContextService.GetOnlineBaseStationsIdInProduction(productionId);
+        var baseStations = await _deviceApiHubRepository.GetBaseStations(onlineBaseStationIds);
 
         foreach (var baseStation in baseStations)
         {

@@ -113,8 +113,8 @@ public class AntennaPortService : IAntennaPortService
         if (ressetBindingResult.ErrorType == ErrorType.None)
         {
             var antennaPortString = GetAntennaPortId(id);
-            var addScanResult = await _baseStationSseManager.RemoveRfScan(baseStationDto.IpAddress, antennaPortString);
-            return ResponseResult.MapResponse(addScanResult.ErrorType, addScanResult.Message, addScanResult.HttpError, addScanResult.Data);
+            var removeScanResult = await _baseStationSseManager.RemoveRfScan(baseStationDto.IpAddress, antennaPortString);
+            return ResponseResult.MapResponse(removeScanResult.ErrorType, removeScanResult.Message, removeScanResult.HttpError, removeScanResult.Data);
         }
 
         return ressetBindingResult;

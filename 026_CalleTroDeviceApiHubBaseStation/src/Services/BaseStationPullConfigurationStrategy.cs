@@ -90,13 +90,13 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
 
         private async Task SetDefaultValueRfChannels(string ipAddress)
         {
-            RfChannelUpdate rfCh1Update = new(0, null, null);
+            RfChannelUpdate rfChannel0Update = new(RfChannelIdentifier.RfChannel0, null, null);
 
-            await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, 0, rfCh1Update);
+            await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, RfChannelIdentifier.RfChannel0, rfChannel0Update);
 
-            RfChannelUpdate rfCh2Update = new(1, null, null);
+            RfChannelUpdate rfChannel1Update = new(RfChannelIdentifier.RfChannel1, null, null);
 
-            await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, 1, rfCh2Update);
+            await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, RfChannelIdentifier.RfChannel1, rfChannel1Update);
         }
     }
 }

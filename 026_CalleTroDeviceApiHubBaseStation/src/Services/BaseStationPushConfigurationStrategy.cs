@@ -105,10 +105,10 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
         var updateResult = true;
         for (var i = 0; i < 32; i++)
         {
-            var disabledLink = await _deviceCommunicationAdapter.UpdateAudioInput(ipAddress, i,
+            var resetInputResult = await _deviceCommunicationAdapter.UpdateAudioInput(ipAddress, i,
                 new AudioInputUpdate(-1, AudioChannelSource.Mic, null, i));
 
-            if (disabledLink.ErrorType == ErrorType.None)
+            if (resetInputResult.ErrorType == ErrorType.None)
                 continue;
 
             updateResult= false;
@@ -131,11 +131,11 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
 
         for (var i = 0; i < 32; i++)
         {
-            var disabledLink = await _deviceCommunicationAdapter.UpdateAudioOutput(ipAddress, i,
+            var resetOutputResult = await _deviceCommunicationAdapter.UpdateAudioOutput(ipAddress, i,
                 new AudioOutputUpdate(-1, CommandMode.Active.ToString(), CommandMode.Active.ToString(),
                     CommandMode.Active.ToString(), i));
 
-            if (disabledLink.ErrorType == ErrorType.None)
+            if (resetOutputResult.ErrorType == ErrorType.None)
                 continue;
 
             updateResult = false;
@@ -269,9 +269,9 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
 
         foreach (var antennaPort in antennaPorts)
         {
-            var antennaPortPortBindingResponse = await _antennaPortService.ResetBinding(ipAddress, antennaPort.Id);
+            var resetBindingResult = await _antennaPortService.ResetBinding(ipAddress, antennaPort.Id);
 
-            results.Add(antennaPortPortBindingResponse);
+            results.Add(resetBindingResult);
         }
 
         if (results.Where(result => result.ErrorType != ErrorType.None).Any())
@@ -280,20 +280,20 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
             return false;
         }
 
-        var port1RfChannelUpdate = new RfChannelUpdate(0, null, null, null, true, RfStateOnStartUp.TxOff.ToString());
+        var rfChannel0Update = new RfChannelUpdate(RfChannelIdentifier.RfChannel0, null, null, null, true, RfStateOnStartUp.TxOff.ToString());
 
-        var port1Result = await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, 0, port1RfChannelUpdate);
-        if (port1Result.ErrorType != ErrorType.None)
+        var rfChannel0Result = await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, RfChannelIdentifier.RfChannel0, rfChannel0Update);
+        if (rfChannel0Result.ErrorType != ErrorType.None)
         {
             await _busPublisher.Publish(ErrorNotification.Create(ResponseMessagesApi.ApiErrorBaseStationCleaningFailedWhileResettingRfChannel));
             return false;
         }
 
 
-        var port2RfChannelUpdate = new RfChannelUpdate(1, null, null, null, true, RfStateOnStartUp.TxOff.ToString());
+        var rfChannel1Update = new RfChannelUpdate(RfChannelIdentifier.RfChannel1, null, null, null, true, RfStateOnStartUp.TxOff.ToString());
 
-        var port2Result = await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, 1, port2RfChannelUpdate);
-        if (port2Result.ErrorType != ErrorType.None)
+        var rfChannel1Result = await _deviceCommunicationAdapter.UpdateRfChannel(ipAddress, RfChannelIdentifier.RfChannel1, rfChannel1Update);
+        if (rfChannel1Result.ErrorType != ErrorType.None)
         {
             await _busPublisher.Publish(ErrorNotification.Create(ResponseMessagesApi.ApiErrorBaseStationCleaningFailedWhileResettingRfChannel));
             return false;
@@ -304,30 +304,30 @@ public class BaseStationPushConfigurationStrategy : IBaseStationConfigurationStr
 
     private async Task<bool> DeleteAllAudioLinks(string ipAddress)
     {
-        var antennaPortResult = await _deviceCommunicationAdapter.GetAudioLinks(ipAddress);
+        var audioLinksResult = await _deviceCommunicationAdapter.GetAudioLinks(ipAddress);
 
-        if (antennaPortResult.ErrorType != ErrorType.None)
+        if (audioLinksResult.ErrorType != ErrorType.None)
             return false;
 
-        if (antennaPortResult.Data is null || antennaPortResult.Data.Count == 0)
+        if (audioLinksResult.Data is null || audioLinksResult.Data.Count == 0)
             return true;
 
-        var isError = true;
+        var allDeleted = true;
 
-        foreach (var audioLinkDto in antennaPortResult.Data)
+        foreach (var audioLinkDto in audioLinksResult.Data)
         {
             var deleteAudioLinkResult = await _deviceCommunicationAdapter.DeleteAudioLink(ipAddress, audioLinkDto.Index);
 
             if (deleteAudioLinkResult.ErrorType == ErrorType.None)
                 continue;
 
-            isError = false;
+            allDeleted = false;
             break;
         }
 
-        if (isError is false)
+        if (allDeleted is false)
             await _busPublisher.Publish(ErrorNotification.Create(ResponseMessagesApi.ApiErrorBaseStationCleaningFailedWhileDeletingAudioLinks));
 
-        return isError;
+        return allDeleted;
     }
 }

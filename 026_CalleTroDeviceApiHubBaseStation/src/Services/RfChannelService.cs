@@ -51,7 +51,7 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
                 return _errorsFactory.RfChannelNotFound<bool>(rfChannelUpdate.RfChannelId);
             }
 
-            var tempRf = new RfChannel(
+            var updatedRfChannel = new RfChannel(
                     rfChannelUpdate.RfChannelId,
                     rfChannelUpdate.TxPower,
                     rfChannelUpdate.FrequencyInkHz == null ? null: rfChannelUpdate.FrequencyInkHz / 1000,
@@ -60,7 +60,7 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
                     rfChannel.RfStateOnStartUp,
                     null);
             
-            rfChannel.Update(tempRf);
+            rfChannel.Update(updatedRfChannel);
 
             return await _deviceCommunicationAdapter.UpdateRfChannel(baseStation.IpAddress, rfChannelUpdate.RfChannelId, rfChannelUpdate);
         }
@@ -98,7 +98,7 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
                 }
             }
 
-            var rfChannelUpdate = new RfChannelUpdate(rfChannelId.RfChannelId, null, 474, null, true, null);
+            var rfChannelUpdate = new RfChannelUpdate(rfChannelId.RfChannelId, null, RfChannel.DefaultRfChannelFrequency, null, true, null);
 
             var rfResult = await _deviceCommunicationAdapter.UpdateRfChannel(baseStationDto.IpAddress, rfChannelId.RfChannelId, rfChannelUpdate);
             if (rfResult.ErrorType != ErrorType.None)

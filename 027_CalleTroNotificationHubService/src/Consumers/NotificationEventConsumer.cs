@@ -35,11 +35,11 @@ public class NotificationEventConsumer
     
     public async Task Consume(ConsumeContext<StageProductionExportFailed> context)
     {
-        dynamic test = new System.Dynamic.ExpandoObject();
-        test.ErrorMessage = context.Message.Message;
+        dynamic additionalParameters = new System.Dynamic.ExpandoObject();
+        additionalParameters.ErrorMessage = context.Message.Message;
         await _hubDispatcher.SendError(new NotificationParameters()
         {
-            NotificationKey = "ExportFailed", TimeStamp = DateTime.Now, AdditionalParameters = test, Tags = new List<string>()
+            NotificationKey = "ExportFailed", TimeStamp = DateTime.Now, AdditionalParameters = additionalParameters, Tags = new List<string>()
             {
                 "Software"
 

@@ -6,10 +6,10 @@ namespace CalleTro.DeviceApiHub.BaseStation.Application.Commands.UsageMark;
 
 public class SetUsageMarkCommand : IRequestWrapper<bool>
 {
-    public SetUsageMarkCommand(string ipAddress, int deviceId)
+    public SetUsageMarkCommand(string ipAddress, int productionId)
     {
         IpAddress = ipAddress;
-        ProductionId = deviceId;
+        ProductionId = productionId;
     }
 
     public string IpAddress { get; }

@@ -51,9 +51,9 @@ public class UpdateMobileTerminalValidationBehaviour(
         }
 
         // check bs has this mobileterminal
-        var newStateResponse =
+        var mobileTerminalResponse =
             await deviceCommunicationAdapter.GetMobileTerminal(bsDto.IpAddress, dbMobileTerminal.MtUid.Value);
-        if (newStateResponse is not { Data: { } currentMobileTerminal })
+        if (mobileTerminalResponse is not { Data: { } currentMobileTerminal })
         {
             return errorsFactory.MobileTerminalNotFound<MobileTerminalDto>(request.MobileTerminalId);
         }
