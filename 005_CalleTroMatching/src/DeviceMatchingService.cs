@@ -21,10 +21,10 @@ public class DeviceMatchingService: CalleTro.Matching.Contracts.Interfaces.IDevi
         _deviceApiHubRepository = deviceApiHubRepository;
     }
 
-    public async Task<ResponseResult<List<MatchingStateResponse>>> GetMatchingStatus(List<Guid> startedProcesses)
+    public async Task<ResponseResult<List<MatchingStateResponse>>> GetMatchingStatus(List<Guid> processesUids)
     {
         List<MatchingStateResponse> responseData = new List<MatchingStateResponse>();
-        foreach (var processUid in startedProcesses)
+        foreach (var processUid in processesUids)
         {
             var response = await _matchingStatusClient.GetResponse<MatchingState>(new GetMatchingStatusReceived()
             {
