@@ -125,10 +125,7 @@ public class BaseStationDto
             .Select(a => a.Bindings);
         foreach (var bindings in boundAntennaBindings)
         {
-            if (bindings.Count != 0)
-            {
-                bindings[0].Binding.Unbind();
-            }
+            bindings[0].Binding.Unbind();
         }
 
         rfChannel.DisableRfChannel();
