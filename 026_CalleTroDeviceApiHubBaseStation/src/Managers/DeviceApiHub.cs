@@ -55,7 +55,7 @@ public class DeviceApiHub : IDeviceApiHub
             var connectionResult = connections[i];
             if (connectionResult.ErrorType != BuildingBlocks.Contracts.Enums.ErrorType.None)
             {
-                var failedDevice = baseStationDtos.ElementAt(i);
+                var failedDevice = baseStationDtos[i];
                 _logger.LogError(
                     "Cannot establish connection with device {Data}/{Ip}. Reason: {Message}",
                     failedDevice.Id, failedDevice.IpAddress, connectionResult.Message);
