@@ -120,7 +120,7 @@ public class BaseStationJobsTests(HostFixture host)
     }
 
     [Fact]
-    public async Task B15_usage_mark_is_read_and_set_under_solo_control()
+    public async Task B15_usage_mark_is_read_set_and_cleared_under_solo_control()
     {
         await using var device = await StandIn("127.0.0.25");
         await Claim(device.Ip);
@@ -132,6 +132,8 @@ public class BaseStationJobsTests(HostFixture host)
 
         Assert.False(string.IsNullOrEmpty((await DeviceGet(device.Ip, "/api/ssc/usagemark")).GetProperty("usedBy").GetString()));
         Assert.False(await UsedByOther(device.Ip));
+        Assert.True((await Data(await _client.PutAsync($"{Api}/usagemark/{device.Ip}/SetInUseState/false/{production}", null))).GetBoolean());
+        Assert.Equal("", (await DeviceGet(device.Ip, "/api/ssc/usagemark")).GetProperty("usedBy").GetString());
         var invalidIp = await _client.GetAsync($"{Api}/usagemark/300.1.2.3/IsUsedByOtherInstance");
         Assert.Equal(HttpStatusCode.BadRequest, invalidIp.StatusCode);
         Assert.Equal("api_error_ip_address_invalid_pattern", await Message(invalidIp));

@@ -62,7 +62,7 @@ public class UsageMarkController : BaseController
         [FromRoute]bool newDeviceInUseState,
         [FromRoute]int productionId)
     {
-        var command = new SetUsageMarkCommand(ip, productionId);
+        var command = new SetUsageMarkCommand(ip, newDeviceInUseState, productionId);
         var result = await mediator.Send(command);
         return OkOrError(result);
     }// SetStateDeviceInUse()

@@ -6,12 +6,14 @@ namespace CalleTro.DeviceApiHub.BaseStation.Application.Commands.UsageMark;
 
 public class SetUsageMarkCommand : IRequestWrapper<bool>
 {
-    public SetUsageMarkCommand(string ipAddress, int productionId)
+    public SetUsageMarkCommand(string ipAddress, bool newDeviceInUseState, int productionId)
     {
         IpAddress = ipAddress;
+        NewDeviceInUseState = newDeviceInUseState;
         ProductionId = productionId;
     }
 
     public string IpAddress { get; }
+    public bool NewDeviceInUseState { get; }
     public int ProductionId { get; }
 }

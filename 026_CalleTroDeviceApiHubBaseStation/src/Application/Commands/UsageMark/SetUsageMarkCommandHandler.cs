@@ -39,7 +39,9 @@ public class SetUsageMarkCommandHandler : IHandlerWrapper<SetUsageMarkCommand, b
         var stageProductionSoloControlFlag = await _stageProductionView.GetStageProductionSoloControlFlag(request.ProductionId);
         if (stageProductionSoloControlFlag == true)
         {
-            var responseUsageMark = await _usageMarkCommunicationService.SetUsageMarkSingleDevice(request.IpAddress);
+            var responseUsageMark = request.NewDeviceInUseState
+                ? await _usageMarkCommunicationService.SetUsageMarkSingleDevice(request.IpAddress)
+                : await _usageMarkCommunicationService.UnsetUsageMarkSingleDevice(request.IpAddress);
             return ResponseResult.Ok(responseUsageMark);
         }
 
