@@ -155,6 +155,9 @@ public class ConfigJobsTests(HostFixture host, ConfigStation station) : IClassFi
         await Until(async () => await Station(_client, id) is var known
                                 && Terminal(known, 1002)!.Value.GetProperty("iemAudioLink").GetInt32() == iemLink
                                 && known.GetProperty("audioLinks").EnumerateArray().Any(l => l.GetProperty("index").GetInt32() == iemLink));
+        var stereoMic = await _client.PostAsJsonAsync($"{Api}/audiolink?baseStationId={id}", new { mobileTerminalId = mt, rfChannel = 0, mode = 7, isIem = false });
+        Assert.Equal((HttpStatusCode.BadRequest, "api_error_audio_link_mode_is_not_supported"), (stereoMic.StatusCode, await Message(stereoMic)));
+        Assert.Equal(-1, Int(Items(await Device("mts/paired/all")).Single(m => Uid(m) == 1002), "micAudiolinkId"));
         var micCreated = Listen(hub, "AudioLinkCreated", e => e.GetProperty("mode").GetInt32() == 4 && e.GetProperty("index").GetInt32() != iemLink);
         await Data(await _client.PostAsJsonAsync($"{Api}/audiolink?baseStationId={id}", new { mobileTerminalId = mt, rfChannel = 0, mode = 4, isIem = false }));
         var micLink = (await micCreated.WaitAsync(Wait)).GetProperty("index").GetInt32();

@@ -134,6 +134,11 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
                 return ResponseResult.Fail<bool>("api_error_audio_link_already_created");
             }
 
+            if (SSCv2AudioLinkMode.IsMono(audioLinkCreate.Mode) is false)
+            {
+                return ResponseResult.Fail<bool>("api_error_audio_link_mode_is_not_supported");
+            }
+
             ResponseResult<bool> result = await _deviceCommunicationAdapter.CreateAudioLink(baseStation.IpAddress, audioLinkCreate);
 
             if (result.ErrorType != ErrorType.None)
@@ -149,11 +154,6 @@ namespace CalleTro.DeviceApiHub.BaseStation.Services
             if(updateMicAudioLink.ErrorType != ErrorType.None)
             {
                 return ResponseResult.Fail<bool>("api_error_cannot_assign_audio_link_to_mt");
-            }
-
-            if (SSCv2AudioLinkMode.IsMono(audioLinkCreate.Mode) is false)
-            {
-                return ResponseResult.Fail<bool>("api_error_audio_link_mode_is_not_supported");
             }
 
             int recorderIndex = baseStation.GetFreeOutputIndex();
