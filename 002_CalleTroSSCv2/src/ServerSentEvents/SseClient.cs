@@ -110,6 +110,10 @@ namespace CalleTro.SSCv2.ServerSentEvents
         /// </summary>
         private CancellationTokenSource? TokenSource { get; set; }
         /// <summary>
+        /// The caller's token from Start. Reconnect links each new stream to it as well.
+        /// </summary>
+        private CancellationToken CallerToken { get; set; }
+        /// <summary>
         /// Assigned only from an Open event. Subscribe and Unsubscribe refuse to run while it is
         /// null.
         /// </summary>
@@ -180,6 +184,7 @@ namespace CalleTro.SSCv2.ServerSentEvents
             SubscriptionPaths = subscriptionPaths.ToHashSet();
             // Linked to the caller's token, so either the caller or this client can end the
             // stream.
+            CallerToken = cancellationToken;
             TokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             AutomaticReconnect = automaticReconnect;
 
@@ -260,9 +265,8 @@ namespace CalleTro.SSCv2.ServerSentEvents
                 await TokenSource.CancelAsync();
             }
 
-            // Linked only to a token that never cancels, so from here on the stream ends only
-            // through this client, no longer through the caller's token from Start.
-            TokenSource = CancellationTokenSource.CreateLinkedTokenSource(new CancellationToken());
+            // Linked to the caller's token from Start, as the first stream was.
+            TokenSource = CancellationTokenSource.CreateLinkedTokenSource(CallerToken);
             CurrentState = SseClientState.Reconnection;
             // If opening fails again, the handlers call Reconnect once more, so retries nest in
             // this call chain until a stream opens or a budget is spent.
