@@ -184,8 +184,8 @@ namespace CalleTro.SSCv2.ServerSentEvents
             SubscriptionPaths = subscriptionPaths.ToHashSet();
             // Linked to the caller's token, so either the caller or this client can end the
             // stream.
-            CallerToken = cancellationToken;
             TokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            CallerToken = cancellationToken;
             AutomaticReconnect = automaticReconnect;
 
             // Subscribe takes a synchronous callback, so this async lambda runs as async void and
